@@ -1,4 +1,5 @@
 using NorvelixLibrary;
+using EventList = NorvelixLibrary.EventList;
 using System.Collections.Generic;
 using UnityEngine;
 using System;
@@ -496,6 +497,12 @@ public class M_DataManager : MonoBehaviour, IEventListener
         {
             CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.SetBool("packGain" + param, tmpBool);
         }
+    }
+
+    // A bought or restored pack is owned.
+    public void SetPackGain(int param)
+    {
+        SetPackGain(param, true);
     }
     
 

@@ -2,6 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using NorvelixLibrary;
+using EventList = NorvelixLibrary.EventList;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.SceneManagement;

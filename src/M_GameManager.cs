@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using NorvelixLibrary;
+using EventList = NorvelixLibrary.EventList;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 

@@ -2,6 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using DG.Tweening;
 using NorvelixLibrary;
+using EventList = NorvelixLibrary.EventList;
 using UnityEngine;
 using UnityEngine.UI;
 

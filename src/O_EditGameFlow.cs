@@ -9,6 +9,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using DG.Tweening;
 using NorvelixLibrary;
+using EventList = NorvelixLibrary.EventList;
 
 /// <summary>
 /// Controller for the editor scene. It builds the grid from pooled blocks and lets the designer
@@ -862,7 +863,7 @@ public class O_EditGameFlow : MonoBehaviour
 
                     // Turning an unlocked road block changes connections, so colours are reset and
                     // traced again.
-                    if (touchTarget.blockType == BlockType.ROAD_BLOCK && touchTarget.lockType == LockType.UN_LOCK)
+                    if (touchTarget.blockType == BlockType.ROAD_BLOCK && touchTarget.lockType == LockType.UNLOCK)
                     {
                         touchTarget.TouchBlock();
                         //색상 초기화

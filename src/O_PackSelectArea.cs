@@ -1,4 +1,4 @@
-using BumblooLibrary.EventList;
+using NorvelixLibrary.EventList;
 using UnityEngine;
 using UnityEngine.EventSystems;
 

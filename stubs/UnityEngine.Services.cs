@@ -1,0 +1,138 @@
+// Stands in for Unity's services: Application, Screen, Debug, Resources, TextAsset, JsonUtility, PlayerPrefs, WWW, WWWForm.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Net.Http;
+using System.Text.Json;
+using System.Threading.Tasks;
+
+namespace UnityEngine
+{
+    public static class Application
+    {
+        static string persistent;
+        // The program's folder, where Resources/ is copied.
+        public static string dataPath => AppContext.BaseDirectory.TrimEnd('/', '\\');
+        public static string persistentDataPath
+        {
+            get => persistent ?? Path.Combine(dataPath, "PersistentData");
+            set { persistent = value; PlayerPrefs.Drop(); }
+        }
+        public static int targetFrameRate = -1;
+        public static void Quit() => EngineHost.QuitRequested = true;
+        public static void OpenURL(string url) => Console.Out.WriteLine("OpenURL: " + url);
+    }
+
+    public static class Screen
+    {
+        public static int width => 720;
+        public static int height => 1280;
+        public static int sleepTimeout = SleepTimeout.SystemSetting;
+    }
+
+    public static class SleepTimeout
+    {
+        public const int NeverSleep = -1, SystemSetting = -2;
+    }
+
+    public static class Debug
+    {
+        public static bool isDebugBuild => false;
+        public static void Log(object message) => Console.Out.WriteLine(message);
+        public static void LogWarning(object message) => Console.Out.WriteLine("Warning: " + message);
+        public static void LogError(object message) => Console.Out.WriteLine("Error: " + message);
+        public static void LogException(Exception e) => Console.Out.WriteLine("Exception: " + e);
+    }
+
+    public class TextAsset : Object
+    {
+        public string text { get; }
+        public TextAsset(string text) { this.text = text; }
+    }
+
+    public static class Resources
+    {
+        // An object the host registered under the path, else dataPath/Resources/path.json as a TextAsset, else null.
+        public static Object Load(string path)
+        {
+            if (EngineHost.resources.TryGetValue(path, out var o) && o != null) return o;
+            var file = Path.Combine(Application.dataPath, "Resources", path + ".json");
+            return File.Exists(file) ? new TextAsset(File.ReadAllText(file)) { name = Path.GetFileName(path) } : null;
+        }
+
+        public static T Load<T>(string path) where T : Object => Load(path) as T;
+    }
+
+    public static class JsonUtility
+    {
+        static readonly JsonSerializerOptions plain = new JsonSerializerOptions { IncludeFields = true, IgnoreReadOnlyProperties = true };
+        static readonly JsonSerializerOptions pretty = new JsonSerializerOptions(plain) { WriteIndented = true };
+        public static string ToJson(object obj, bool prettyPrint = false) => JsonSerializer.Serialize(obj, obj.GetType(), prettyPrint ? pretty : plain);
+        public static T FromJson<T>(string json) => JsonSerializer.Deserialize<T>(json, plain);
+    }
+
+    // Keys live in persistentDataPath/playerprefs.json: read on first use, written on each change.
+    public static class PlayerPrefs
+    {
+        static Dictionary<string, string[]> data;
+        static string FilePath => Path.Combine(Application.persistentDataPath, "playerprefs.json");
+        static Dictionary<string, string[]> D => data ?? (data = File.Exists(FilePath)
+            ? JsonSerializer.Deserialize<Dictionary<string, string[]>>(File.ReadAllText(FilePath)) : new Dictionary<string, string[]>());
+        static readonly CultureInfo inv = CultureInfo.InvariantCulture;
+
+        static string Get(string key, string type) => D.TryGetValue(key, out var v) && v[0] == type ? v[1] : null;
+        static void Set(string key, string type, string value) { D[key] = new[] { type, value }; Save(); }
+        internal static void Drop() => data = null;
+
+        public static int GetInt(string key, int defaultValue = 0) => Get(key, "int") is string s ? int.Parse(s, inv) : defaultValue;
+        public static float GetFloat(string key, float defaultValue = 0f) => Get(key, "float") is string s ? float.Parse(s, inv) : defaultValue;
+        public static string GetString(string key, string defaultValue = "") => Get(key, "string") ?? defaultValue;
+        public static void SetInt(string key, int value) => Set(key, "int", value.ToString(inv));
+        public static void SetFloat(string key, float value) => Set(key, "float", value.ToString("R", inv));
+        public static void SetString(string key, string value) => Set(key, "string", value);
+        public static bool HasKey(string key) => D.ContainsKey(key);
+        public static void DeleteKey(string key) { if (D.Remove(key)) Save(); }
+        public static void DeleteAll() { D.Clear(); Save(); }
+        public static void Save()
+        {
+            Directory.CreateDirectory(Application.persistentDataPath);
+            File.WriteAllText(FilePath, JsonSerializer.Serialize(D));
+        }
+    }
+
+    public class WWWForm
+    {
+        internal readonly List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>();
+        public void AddField(string fieldName, string value) => fields.Add(new KeyValuePair<string, string>(fieldName, value));
+        public void AddField(string fieldName, int i) => AddField(fieldName, i.ToString(CultureInfo.InvariantCulture));
+    }
+
+    // A real HTTP POST of the form, in the background, with a 10 s timeout.
+    public class WWW : CustomYieldInstruction, IDisposable
+    {
+        static readonly HttpClient http = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
+        volatile bool done;
+        public bool isDone => done;
+        public string text { get; private set; }
+        public string error { get; private set; }
+        public override bool keepWaiting => !done;
+
+        public WWW(string url, WWWForm form)
+        {
+            Task.Run(async () =>
+            {
+                try
+                {
+                    var r = await http.PostAsync(url, new FormUrlEncodedContent(form.fields));
+                    text = await r.Content.ReadAsStringAsync();
+                    if (!r.IsSuccessStatusCode) error = (int)r.StatusCode + " " + r.ReasonPhrase;
+                }
+                catch (Exception e) { error = e.Message; }
+                done = true;
+            });
+        }
+
+        public void Dispose() { }
+    }
+}
