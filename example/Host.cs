@@ -41,6 +41,7 @@ public static class Host
                 case "pinch": Pinch(V(a[1], a[2]), F(a[3]), F(a[4])); break;
                 case "tap": Swipe(V(a[1], a[2]), V(a[1], a[2])); break;
                 case "swipe": Swipe(V(a[1], a[2]), V(a[3], a[4])); break;
+                case "path": Route(a.Skip(1).Select(F).ToArray()); break;
                 case "key": Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), a[1])); EngineHost.Step(); break;
                 case "wait": EngineHost.RunSeconds(F(a[1])); break;
                 case "show": Show(Find(a[1])); break;
@@ -121,6 +122,27 @@ public static class Host
             EngineHost.Step();
         }
         Input.SetTouches(new Touch(0, to, TouchPhase.Ended));
+        EngineHost.Step();
+    }
+
+    // `path X1 Y1 X2 Y2 ...`: pressed at the first point, moved through each next one (steps of 32 pixels at most), released at the last.
+    static void Route(float[] c)
+    {
+        var p = new Vector2(c[0], c[1]);
+        Input.SetTouches(new Touch(0, p, TouchPhase.Began));
+        EngineHost.Step();
+        for (int k = 2; k + 1 < c.Length; k += 2)
+        {
+            Vector2 from = p, to = new Vector2(c[k], c[k + 1]);
+            int n = Math.Max(1, (int)Math.Ceiling(Vector2.Distance(from, to) / 32f));
+            for (int i = 1; i <= n; i++, EngineHost.Step())
+            {
+                var q = Vector2.Lerp(from, to, (float)i / n);
+                Input.SetTouches(new Touch(0, q, TouchPhase.Moved, q - p));
+                p = q;
+            }
+        }
+        Input.SetTouches(new Touch(0, p, TouchPhase.Ended));
         EngineHost.Step();
     }
 

@@ -198,11 +198,12 @@ public class M_EditUIManager : MonoBehaviour, IEventListener
 
     /// <summary>
     /// Counts the .json files in the Pack folder under the documents path, one per stored stage.
-    /// Other extensions are ignored. GetFiles throws if the folder does not exist.
+    /// Other extensions are ignored. The folder is created first, so a pack with none counts 0.
     /// </summary>
     private void CalculateNowStageRangeInNowPack()
     {
         O_FileControl o_FileControl = new O_FileControl();
+        o_FileControl.CreateDir("Pack" + nowSetPack);
         var info = new DirectoryInfo(o_FileControl.PathForDocuments() + "/Pack" + nowSetPack);
         var fileInfo = info.GetFiles();
 
