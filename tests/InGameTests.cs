@@ -13,12 +13,21 @@ using EventList = NorvelixLibrary.EventList;
 public class InGameTests : IDisposable
 {
     readonly string dir = Path.Combine(Path.GetTempPath(), "ingame-" + Guid.NewGuid().ToString("N"));
+    readonly StringWriter log = new StringWriter();
+    readonly TextWriter console = Console.Out;
+
+    // The game's output is kept; code faults are logged there, not thrown, so none may appear.
+    public InGameTests() { Console.SetOut(log); }
 
     public void Dispose()
     {
+        Console.SetOut(console);
         EngineHost.Reset();
         if (Directory.Exists(dir)) Directory.Delete(dir, true);
+        Assert.DoesNotMatch("Exception:|Error:", log.ToString());
     }
+
+    int Ads() => log.ToString().Split("[ads] interstitial shown").Length - 1;
 
     // Starts the game, then opens a stage as a stage button does.
     void Open(int pack, int stage, bool edit = false)
@@ -298,17 +307,18 @@ public class InGameTests : IDisposable
         Run("call Canvas ClickTitleBack 2", "wait 1");
         Assert.Equal(2, M_GameManager.Instance.nowTitleIndex);
         Assert.Null(GameObject.Find("GameFlow"));
+        Assert.True(Shown("StageStepBackPanel"));
         Enter(1, 1);
         Run("call Canvas ClickTitle 0", "wait 1");
         Assert.Equal(0, M_GameManager.Instance.nowTitleIndex);
         Assert.Null(GameObject.Find("GameFlow"));
+        Assert.True(Shown("emptyPanel"));
+        Assert.False(Shown("StageStepBackPanel"));
     }
 
     [Fact]
     public void SoundMuteCreditsAndInterstitials()
     {
-        var ads = new StringWriter();
-        var console = Console.Out;
         Open(1, 1);
         Run("call Canvas SetSfx", "call Canvas ClickRestart", "wait 0.5");
         Assert.True(M_SoundManager.Instance.click.mute);
@@ -318,29 +328,23 @@ public class InGameTests : IDisposable
         Run("call Canvas ActiveCreditReal false", "wait 0.5");
         Assert.False(Shown("creditPanel"));
 
-        Console.SetOut(ads);
-        try
-        {
-            // Below the first dead line, every third clear shows an interstitial; a game over shows one.
-            for (int i = 0; i < 3; i++) { Solve(1, 1); Run("wait 8", "call Canvas ClickRestart", "wait 0.5"); }
-            int shown = ads.ToString().Split("[ads] interstitial shown").Length - 1;
-            Assert.Equal(1, shown);
-            var (dx, dy) = Decoy(1, 1);
-            Tap(dx, dy, 12);
-            Run("wait 2");
-            Assert.Equal(2, ads.ToString().Split("[ads] interstitial shown").Length - 1);
+        // Below the first dead line, every third clear shows an interstitial; a game over shows one.
+        for (int i = 0; i < 3; i++) { Solve(1, 1); Run("wait 8", "call Canvas ClickRestart", "wait 0.5"); }
+        Assert.Equal(1, Ads());
+        var (dx, dy) = Decoy(1, 1);
+        Tap(dx, dy, 12);
+        Run("wait 2");
+        Assert.Equal(2, Ads());
 
-            // Once no-ads is bought (restored here), none.
-            UM_InAppPurchaseManager.Client.MarkPaidForTest("linkisland_noads");
-            Run("call Canvas ClickRestore", "popup Ok", "wait 0.5");
-            Assert.True(Data.dbUser.isBuyNoAds);
-            Enter(1, 1);
-            for (int i = 0; i < 3; i++) { Solve(1, 1); Run("wait 8", "call Canvas ClickRestart", "wait 0.5"); }
-            Tap(dx, dy, 12);
-            Run("wait 2");
-            Assert.Equal(2, ads.ToString().Split("[ads] interstitial shown").Length - 1);
-        }
-        finally { Console.SetOut(console); }
+        // Once no-ads is bought (restored here), none.
+        UM_InAppPurchaseManager.Client.MarkPaidForTest("linkisland_noads");
+        Run("call Canvas ClickRestore", "popup Ok", "wait 0.5");
+        Assert.True(Data.dbUser.isBuyNoAds);
+        Enter(1, 1);
+        for (int i = 0; i < 3; i++) { Solve(1, 1); Run("wait 8", "call Canvas ClickRestart", "wait 0.5"); }
+        Tap(dx, dy, 12);
+        Run("wait 2");
+        Assert.Equal(2, Ads());
     }
 
     // A saved edit-version stage (5 x 5, y up): red ends joined by (1,0), with a dead-end branch up the left
@@ -422,6 +426,10 @@ public class InGameTests : IDisposable
         Run("wait 8");
         Assert.False(Shown("packGroupGainEndPanel"));
         Assert.Equal(0, Data.GetPackGain(6));
+        // Back on the pack map the title announces it.
+        Run("call Canvas ClickTitleBack 1", "wait 2");
+        Assert.True(Shown("newPackPanel"));
+        Assert.Equal(1, Data.GetPackGain(6));
         Enter(7, 3);
         Solve(7, 3);
         Run("wait 8");
