@@ -3,7 +3,6 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using EnumList;
-using NorvelixLibrary.EventList;
 using UnityEngine;
 using Xunit;
 
@@ -27,20 +26,19 @@ public class EditTests : IDisposable
     void Open()
     {
         Host.Start(true, dir);
-        if (GameObject.Find("Canvas")?.GetComponent<M_TitleUIManager>() != null) Host.Execute("call Canvas ClickGoEdit");
-        else M_EventManager.Instance.PostNotification(EVENT_TYPE.CHANGE_SCENE, null, 3);
-        Host.Execute("wait 0.2");
+        Do("call Canvas ClickGoEdit", "wait 0.2");
     }
 
-    void NoErrors() => Assert.DoesNotContain("Exception:", log.ToString());
+    void NoErrors() => Assert.DoesNotMatch("Exception:|Error:", log.ToString());
     static void Do(params string[] lines) { foreach (var l in lines) Host.Execute(l); }
     static M_EditUIManager Ui => GameObject.Find("Canvas").GetComponent<M_EditUIManager>();
     static O_EditBlock[] Blocks => EngineHost.GameObjects.Where(g => g.activeInHierarchy)
         .Select(g => g.GetComponent<O_EditBlock>()).Where(b => b != null).ToArray();
     static O_EditBlock B(int x, int y) => Blocks.Single(b => b.coor.x == x && b.coor.y == y);
-    static string At(int x, int y)
+    static string At(int x, int y) => At(B(x, y));
+    static string At(Component c)
     {
-        var p = Camera.main.WorldToScreenPoint(B(x, y).transform.position);
+        var p = Camera.main.WorldToScreenPoint(c.transform.position);
         return p.x.ToString(CultureInfo.InvariantCulture) + " " + p.y.ToString(CultureInfo.InvariantCulture);
     }
     // A drag from cell to cell (x, y pairs), released on the last.
@@ -227,6 +225,29 @@ public class EditTests : IDisposable
         var s = JsonHelper.FromJson<StageInfo>(File.ReadAllText(Path.Combine(store, "Stage6.json")));
         Assert.Equal((1, 4, 5, "1200"), (s.Length, s[0].mapScaleWidth, s[0].mapScaleHeight, s[0].blockType[1]));
         Assert.All(s[0].roadType, r => Assert.Equal(4, r.Length));
+        NoErrors();
+    }
+
+    [Fact]
+    public void TheTitleCountsTheSavedStagesAndTheGamePlaysThem()
+    {
+        Open();
+        Drag(0, 0, 0, 2, 2, 2);
+        Step(3);
+        Tap(0, 1);
+        Do("call Canvas ClickSaveBlock", "wait 1.5", "call Canvas ClickGoEdit", "wait 0.2");
+        Drag(0, 0, 2, 0);
+        Do("call Canvas ClickSetStageNew", "call Canvas ClickSaveBlock", "wait 1.5");
+        // A first run: touch to start leads through pack 1's stage list, one button per saved stage.
+        Do("call Canvas TouchToStart", "wait 1", "call Canvas ClickTutorial1", "wait 1.5");
+        Assert.Equal(2, M_GameManager.Instance.allStageCount);
+        Assert.Equal(new[] { "Stage1", "Stage2" }, EngineHost.GameObjects.Where(g => g.activeInHierarchy && g.GetComponent<O_StageSelect>() != null).Select(g => g.name));
+        Do("call Stage1 PointerDown", "wait 2");
+        O_Block G(int x, int y) => EngineHost.GameObjects.Select(g => g.GetComponent<O_Block>()).Single(b => b != null && b.gameObject.activeInHierarchy && b.coor.x == x && b.coor.y == y);
+        Assert.Equal((RoadType.UP_DOWN, NowDir.RIGHT, AimType.NO_AIM), (G(0, 1).roadType, G(0, 1).nowDir, G(0, 1).aimType));
+        Assert.Equal((BlockType.AIM_BLOCK, AimType.RED), (G(2, 2).blockType, G(2, 2).aimType));
+        Do("tap " + At(G(0, 1)), "wait 1");
+        Assert.True(M_GameManager.Instance.isClear);
         NoErrors();
     }
 
