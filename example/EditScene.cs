@@ -31,8 +31,7 @@ public static class EditScene
         flow.mapPivotRightDown.position = new Vector3(2.5f, -2.5f, 0);
         flow.aimBlockSprite = new Sprite("aimBlock");
         flow.roadBlockSprite = Enum.GetNames(typeof(RoadType)).Select(n => new Sprite(n)).ToArray();
-        flow.aimBlockColor = new[] { Color.white, new Color(0.9f, 0.25f, 0.25f), new Color(0.25f, 0.45f, 0.9f), new Color(0.3f, 0.75f, 0.3f),
-            new Color(0.95f, 0.85f, 0.2f), new Color(0.6f, 0.3f, 0.8f), new Color(1f, 0.55f, 0.1f) };
+        flow.aimBlockColor = SceneKit.AimColors();
         flow.blockPool = SceneKit.Make("BlockPool", flow.o_map).AddComponent<EZObjectPool>();
         flow.blockPool.poolSize = 25;
         flow.blockPool.template = BlockTemplate(flow.blockPool.transform);

@@ -122,8 +122,7 @@ public static class InGameScene
         flow.mapPivotRightDown.position = new Vector3(2.5f, -2.5f, 0);
         flow.aimBlockSprite = new Sprite("aimBlock");
         flow.roadBlockSprite = SceneKit.Many<Sprite>("road", 7, null);
-        flow.aimBlockColor = new[] { Color.white, new Color(0.93f, 0.26f, 0.26f), new Color(0.2f, 0.5f, 0.95f), new Color(0.3f, 0.75f, 0.3f),
-            new Color(0.98f, 0.8f, 0.2f), new Color(0.6f, 0.35f, 0.85f), new Color(1f, 0.55f, 0.15f) };
+        flow.aimBlockColor = SceneKit.AimColors();
 
         // The block template: children 0 tile, 1 lock, 2 back, 3 hint, 4 end, and its collider.
         var block = SceneKit.Make("Block", null, typeof(BoxCollider2D), typeof(O_Block));

@@ -33,6 +33,10 @@ public static class SceneKit
         g.AddComponent<M_InAppManager>();
     }
 
+    // A colour for every AimType (NO_AIM white), for both boards.
+    public static Color[] AimColors() => new[] { Color.white, new Color(0.93f, 0.26f, 0.26f), new Color(0.2f, 0.5f, 0.95f), new Color(0.3f, 0.75f, 0.3f),
+        new Color(0.98f, 0.8f, 0.2f), new Color(0.6f, 0.35f, 0.85f), new Color(1f, 0.55f, 0.15f) };
+
     public static Camera MainCamera()
     {
         var g = Make("Main Camera", null);
