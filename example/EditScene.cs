@@ -1,7 +1,4 @@
 // Scene 3, the editor (edit version only): the step panels and pickers, the pooled block grid, the map generator.
-using System;
-using System.Linq;
-using EnumList;
 using EZObjectPools;
 using UnityEngine;
 using UnityEngine.UI;
@@ -25,12 +22,10 @@ public static class EditScene
         var flow = SceneKit.Make("EditGameFlow", null).AddComponent<O_EditGameFlow>();
         flow.editUIManager = ui;
         flow.o_map = SceneKit.Make("Map", null).transform;
-        flow.mapPivotUpLeft = SceneKit.Make("mapPivotUpLeft", null).transform;
-        flow.mapPivotUpLeft.position = new Vector3(-2.5f, 2.5f, 0);
-        flow.mapPivotRightDown = SceneKit.Make("mapPivotRightDown", null).transform;
-        flow.mapPivotRightDown.position = new Vector3(2.5f, -2.5f, 0);
+        flow.mapPivotUpLeft = SceneKit.At("mapPivotUpLeft", null, -2.5f, 2.5f);
+        flow.mapPivotRightDown = SceneKit.At("mapPivotRightDown", null, 2.5f, -2.5f);
         flow.aimBlockSprite = new Sprite("aimBlock");
-        flow.roadBlockSprite = Enum.GetNames(typeof(RoadType)).Select(n => new Sprite(n)).ToArray();
+        flow.roadBlockSprite = SceneKit.RoadSprites();
         flow.aimBlockColor = SceneKit.AimColors();
         flow.blockPool = SceneKit.Make("BlockPool", flow.o_map).AddComponent<EZObjectPool>();
         flow.blockPool.poolSize = 25;

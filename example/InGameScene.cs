@@ -116,12 +116,10 @@ public static class InGameScene
         ui.gameFlow = flow;
         flow.uiManager = ui;
         flow.o_map = SceneKit.Make("Map", null).transform;
-        flow.mapPivotUpLeft = SceneKit.Make("mapPivotUpLeft", null).transform;
-        flow.mapPivotUpLeft.position = new Vector3(-2.5f, 2.5f, 0);
-        flow.mapPivotRightDown = SceneKit.Make("mapPivotRightDown", null).transform;
-        flow.mapPivotRightDown.position = new Vector3(2.5f, -2.5f, 0);
+        flow.mapPivotUpLeft = SceneKit.At("mapPivotUpLeft", null, -2.5f, 2.5f);
+        flow.mapPivotRightDown = SceneKit.At("mapPivotRightDown", null, 2.5f, -2.5f);
         flow.aimBlockSprite = new Sprite("aimBlock");
-        flow.roadBlockSprite = SceneKit.Many<Sprite>("road", 7, null);
+        flow.roadBlockSprite = SceneKit.RoadSprites();
         flow.aimBlockColor = SceneKit.AimColors();
 
         // The block template: children 0 tile, 1 lock, 2 back, 3 hint, 4 end, and its collider.

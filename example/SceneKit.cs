@@ -15,6 +15,15 @@ public static class SceneKit
         return g;
     }
 
+    // A new object at local position (x, y), active or not.
+    public static Transform At(string name, Transform parent, float x, float y, bool active = true)
+    {
+        var t = Make(name, parent).transform;
+        t.localPosition = new Vector3(x, y, 0);
+        t.gameObject.SetActive(active);
+        return t;
+    }
+
     public static T Add<T>(string name, Transform parent) where T : Component
     {
         var g = Make(name, parent);
@@ -36,6 +45,9 @@ public static class SceneKit
     // A colour for every AimType (NO_AIM white), for both boards.
     public static Color[] AimColors() => new[] { Color.white, new Color(0.93f, 0.26f, 0.26f), new Color(0.2f, 0.5f, 0.95f), new Color(0.3f, 0.75f, 0.3f),
         new Color(0.98f, 0.8f, 0.2f), new Color(0.6f, 0.35f, 0.85f), new Color(1f, 0.55f, 0.15f) };
+
+    // A sprite for every RoadType, named after it.
+    public static Sprite[] RoadSprites() => Enum.GetNames(typeof(EnumList.RoadType)).Select(n => new Sprite(n)).ToArray();
 
     public static Camera MainCamera()
     {

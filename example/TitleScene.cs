@@ -20,14 +20,7 @@ public static class TitleScene
         var canvas = SceneKit.Make("Canvas", null).transform;
 
         // The three step panels and their pivots.
-        Transform At(string name, Transform parent, float x, float y, bool active = true)
-        {
-            var t = SceneKit.Make(name, parent).transform;
-            t.localPosition = new Vector3(x, y, 0);
-            t.gameObject.SetActive(active);
-            return t;
-        }
-        Transform Popup(string name, Transform parent) { var t = At(name, parent, 0, 0); t.localScale = Vector3.zero; return t; }
+        Transform Popup(string name, Transform parent) { var t = SceneKit.At(name, parent, 0, 0); t.localScale = Vector3.zero; return t; }
         T UI<T>(string name, Transform parent, bool active = true) where T : Component
         {
             var c = SceneKit.Add<T>(name, parent);
@@ -36,17 +29,17 @@ public static class TitleScene
         }
         Image Clear(string name, Transform parent) { var i = UI<Image>(name, parent); i.color = new Color(0, 0, 0, 0); return i; }
 
-        var centerPivot = At("titleStepPanelPivot", canvas, 0, 0);
-        var rightPivot = At("TitleStepPanelRightPivot", canvas, 10, 0);
-        var leftPivot = At("TitleStepPanelLeftPivot", canvas, -10, 0);
-        var step0 = At("titleStep0", canvas, 0, 0);
-        var firstStepPanel = At("firstStepPanel", step0, 0, 0).gameObject;
-        var step1 = At("titleStep1", canvas, 10, 0);
-        var step1Basic = At("titleStep1Basic", canvas, 0, 4.2f);
-        var step1BasicAfter = At("titleStep1BasicAfterPivot", canvas, 0, 1.5f);
-        var step2 = At("titleStep2", canvas, 0, 0);
-        var stageScroll = At("StageScroll", step2, 0, -8);
-        var stageScrollAfter = At("stageScrollAfterPivot", canvas, 0, -1.4f);
+        var centerPivot = SceneKit.At("titleStepPanelPivot", canvas, 0, 0);
+        var rightPivot = SceneKit.At("TitleStepPanelRightPivot", canvas, 10, 0);
+        var leftPivot = SceneKit.At("TitleStepPanelLeftPivot", canvas, -10, 0);
+        var step0 = SceneKit.At("titleStep0", canvas, 0, 0);
+        var firstStepPanel = SceneKit.At("firstStepPanel", step0, 0, 0).gameObject;
+        var step1 = SceneKit.At("titleStep1", canvas, 10, 0);
+        var step1Basic = SceneKit.At("titleStep1Basic", canvas, 0, 4.2f);
+        var step1BasicAfter = SceneKit.At("titleStep1BasicAfterPivot", canvas, 0, 1.5f);
+        var step2 = SceneKit.At("titleStep2", canvas, 0, 0);
+        var stageScroll = SceneKit.At("StageScroll", step2, 0, -8);
+        var stageScrollAfter = SceneKit.At("stageScrollAfterPivot", canvas, 0, -1.4f);
 
         // The pack map: O_PackScroll > pack panel (O_DragPackMovePanel) > seven pack slots and the corner markers.
         var packScroll = SceneKit.Make("PackScroll", canvas).AddComponent<O_PackScroll>();
@@ -62,7 +55,7 @@ public static class TitleScene
         Transform packGroup1 = null;
         for (int p = 1; p <= VarList.allPackCount; p++)
         {
-            var slot = At("Pack" + p, panelRect, -1.6f + 1.6f * (p - 1), p % 2 == 1 ? -1 : 1);
+            var slot = SceneKit.At("Pack" + p, panelRect, -1.6f + 1.6f * (p - 1), p % 2 == 1 ? -1 : 1);
             var button = SceneKit.Make("PackButton" + p, slot);
             SceneKit.Make("PackImage" + p, button.transform, typeof(Image));
             UI<Text>("PackName" + p, button.transform).text = "";
@@ -78,26 +71,26 @@ public static class TitleScene
         var move = panelObject.AddComponent<O_DragPackMovePanel>();
         move.dragSpeed = 2 * camera.orthographicSize; // divided by the screen height in Start: the map follows the finger
         move.moveSpeed = 10;
-        move.leftUpPos = At("LeftUp", panelRect, -4.8f, 6);
-        move.rightDownPos = At("RightDown", panelRect, 11.2f, -6);
-        move.leftUpRealPos = At("LeftUpReal", panelRect, -4.8f, 6);
-        move.rightDownRealPos = At("RightDownReal", panelRect, 11.2f, -6);
+        move.leftUpPos = SceneKit.At("LeftUp", panelRect, -4.8f, 6);
+        move.rightDownPos = SceneKit.At("RightDown", panelRect, 11.2f, -6);
+        move.leftUpRealPos = SceneKit.At("LeftUpReal", panelRect, -4.8f, 6);
+        move.rightDownRealPos = SceneKit.At("RightDownReal", panelRect, 11.2f, -6);
         packScroll.packPanel = panelRect;
-        packScroll.listBar = At("PackListBar", step1, 0, -4.5f, false).gameObject;
+        packScroll.listBar = SceneKit.At("PackListBar", step1, 0, -4.5f, false).gameObject;
 
         // The stage list: one O_StageSelect per stage of the longest pack; children 0 image, 1 back image, 2 number,
         // 3 shadow, 4 gold effect.
         var stageButtons = new O_StageSelect[JsonHelper.FromJson<PackInfo>(((TextAsset)Resources.Load("PackInfo/packInfo")).text).Max(p => p.stageCount)];
         for (int s = 1; s <= stageButtons.Length; s++)
         {
-            var b = At("Stage" + s, stageScroll, -0.8f + 0.8f * (s - 1), 0).gameObject;
+            var b = SceneKit.At("Stage" + s, stageScroll, -0.8f + 0.8f * (s - 1), 0).gameObject;
             var select = b.AddComponent<O_StageSelect>();
             select.thisStage = s;
             select.stageButtonImage = SceneKit.Make("Stage" + s + "Image", b.transform, typeof(Image), typeof(Button)).GetComponent<Image>();
             select.stageButtonBackImage = SceneKit.Make("Stage" + s + "Back", b.transform, typeof(Image), typeof(Button)).GetComponent<Image>();
             select.stageButtonText = SceneKit.Add<Text>("Stage" + s + "Text", b.transform);
             SceneKit.Make("Stage" + s + "Shadow", b.transform);
-            At("Stage" + s + "Gold", b.transform, 0, 0, false);
+            SceneKit.At("Stage" + s + "Gold", b.transform, 0, 0, false);
             stageButtons[s - 1] = select;
         }
         var stageScrollScript = stageScroll.gameObject.AddComponent<O_StageScroll>();
@@ -130,38 +123,38 @@ public static class TitleScene
         t.packStageProgressText = SceneKit.Add<Text>("packStageProgressText", step1Basic);
         t.packStageProgressFrontImage = SceneKit.Add<Image>("packStageProgressFrontImage", step1Basic);
         t.packStageProgressBackImage = SceneKit.Add<Image>("packStageProgressBackImage", step1Basic);
-        t.titleStepBack = At("titleStepBack", step2, -0.9f, 1.8f, false).gameObject;
+        t.titleStepBack = SceneKit.At("titleStepBack", step2, -0.9f, 1.8f, false).gameObject;
         t.backButtonImage = SceneKit.Add<Image>("backButtonImage", t.titleStepBack.transform);
         t.backButtonBackImage = SceneKit.Add<Image>("backButtonBackImage", t.titleStepBack.transform);
         t.backButtonIcon = SceneKit.Add<Image>("backButtonIcon", t.titleStepBack.transform);
         t.stageSelectBackImage = SceneKit.Add<Image>("stageSelectBackImage", stageScroll);
-        t.StageStepBackPanel = At("StageStepBackPanel", step2, 0, 0, false).gameObject;
+        t.StageStepBackPanel = SceneKit.At("StageStepBackPanel", step2, 0, 0, false).gameObject;
         t.button3 = Enumerable.Range(0, 3).Select(i => { var b = Popup("button3_" + i, step1); b.gameObject.SetActive(false); return b; }).ToArray();
         t.titleStoreButton = Popup("titleStoreButton", canvas).gameObject;
         t.titleStoreButton.SetActive(false);
         t.noadsButton = Popup("noadsButton", canvas);
         t.noadsButton.gameObject.SetActive(false);
-        t.editButton = At("editButton", canvas, 2.2f, 4.4f).gameObject;
-        t.emptyPanel = At("emptyPanel", canvas, 0, 0, false).gameObject;
+        t.editButton = SceneKit.At("editButton", canvas, 2.2f, 4.4f).gameObject;
+        t.emptyPanel = SceneKit.At("emptyPanel", canvas, 0, 0, false).gameObject;
         t.fadeImage = SceneKit.Add<Image>("fadeImage", canvas);
         t.fadeImage.color = Color.black;
         t.backColor = SceneKit.Add<Image>("backColor", canvas);
-        t.packSelectEffect = At("packSelectEffect", canvas, 0, 0, false);
+        t.packSelectEffect = SceneKit.At("packSelectEffect", canvas, 0, 0, false);
         for (int i = 0; i < 4; i++) SceneKit.Add<Image>("packSelectEffect" + i, t.packSelectEffect);
-        t.listCirclePanel = At("listCirclePanel", step2, 0, 0).gameObject;
-        t.listCirclePanelPack1 = At("listCirclePanelPack1", step2, 0, 0).gameObject;
-        t.road30 = At("road30", t.listCirclePanel.transform, 0, 0).gameObject;
+        t.listCirclePanel = SceneKit.At("listCirclePanel", step2, 0, 0).gameObject;
+        t.listCirclePanelPack1 = SceneKit.At("listCirclePanelPack1", step2, 0, 0).gameObject;
+        t.road30 = SceneKit.At("road30", t.listCirclePanel.transform, 0, 0).gameObject;
         t.nonePack1 = SceneKit.Many<GameObject>("nonePack1_", 5, t.listCirclePanel.transform);
 
         // The pop-ups: new pack, buy pack, store with its reward effect, exit, rate us, tutorial.
-        t.newPackPanel = At("newPackPanel", canvas, 0, 0, false).gameObject;
+        t.newPackPanel = SceneKit.At("newPackPanel", canvas, 0, 0, false).gameObject;
         t.newPackPanelBackImage = Clear("newPackPanelBackImage", t.newPackPanel.transform);
         t.newPackPanelPopUp = Popup("newPackPanelPopUp", t.newPackPanel.transform);
         t.newPackPanelPopUpTop = SceneKit.Add<Image>("newPackPanelPopUpTop", t.newPackPanelPopUp);
         t.newPackPanelPopUpNameText = SceneKit.Add<Text>("newPackPanelPopUpNameText", t.newPackPanelPopUp);
         t.newPackPanelPopUpButton = SceneKit.Add<Image>("newPackPanelPopUpButton", t.newPackPanelPopUp);
         t.newPackPanelPopUpCicle = SceneKit.Add<Image>("newPackPanelPopUpCicle", t.newPackPanelPopUp);
-        t.buyPackPanel = At("buyPackPanel", canvas, 0, 0, false).gameObject;
+        t.buyPackPanel = SceneKit.At("buyPackPanel", canvas, 0, 0, false).gameObject;
         t.buyPackPanelBackImage = Clear("buyPackPanelBackImage", t.buyPackPanel.transform);
         t.buyPackPanelPopUp = Popup("buyPackPanelPopUp", t.buyPackPanel.transform);
         t.buyPackPanelPopUpTop = SceneKit.Add<Image>("buyPackPanelPopUpTop", t.buyPackPanelPopUp);
@@ -169,7 +162,7 @@ public static class TitleScene
         t.buyPackPanelPopUpBuyButton = SceneKit.Add<Image>("buyPackPanelPopUpBuyButton", t.buyPackPanelPopUp);
         t.buyPackPanelPopUpCicle = SceneKit.Add<Image>("buyPackPanelPopUpCicle", t.buyPackPanelPopUp);
         t.buyPackPanelPopUpClearText = SceneKit.Add<Text>("buyPackPanelPopUpClearText", t.buyPackPanelPopUp);
-        t.storePanel = At("storePanel", canvas, 0, 0, false).gameObject;
+        t.storePanel = SceneKit.At("storePanel", canvas, 0, 0, false).gameObject;
         t.storePanelBackImage = Clear("storePanelBackImage", t.storePanel.transform);
         t.storePanelPopUp = Popup("storePanelPopUp", t.storePanel.transform);
         t.haveHintCount = SceneKit.Add<Text>("haveHintCount", t.storePanelPopUp);
@@ -182,12 +175,12 @@ public static class TitleScene
         t.rateUsPanel = Clear("rateUsPanel", canvas).gameObject;
         t.rateUsPanel.SetActive(false);
         t.rateUsPopUp = Popup("rateUsPopUp", t.rateUsPanel.transform).gameObject;
-        t.tutorialPanel = At("tutorialPanel", canvas, 0, 0, false).gameObject;
+        t.tutorialPanel = SceneKit.At("tutorialPanel", canvas, 0, 0, false).gameObject;
         t.tutorialPanelBackImage = Clear("tutorialPanelBackImage", t.tutorialPanel.transform);
         t.tutorialPanelPopUp = Popup("tutorialPanelPopUp", t.tutorialPanel.transform);
-        t.tutorialGuidePanel = At("tutorialGuidePanel", canvas, 0, 0, false).gameObject;
-        t.tutorialHand1 = At("tutorialHand1", canvas, 0, 0, false).gameObject;
-        t.tutorialHand2 = At("tutorialHand2", canvas, 0, 0, false).gameObject;
+        t.tutorialGuidePanel = SceneKit.At("tutorialGuidePanel", canvas, 0, 0, false).gameObject;
+        t.tutorialHand1 = SceneKit.At("tutorialHand1", canvas, 0, 0, false).gameObject;
+        t.tutorialHand2 = SceneKit.At("tutorialHand2", canvas, 0, 0, false).gameObject;
         foreach (var hand in new[] { t.tutorialHand1, t.tutorialHand2 })
         {
             var arrow = SceneKit.Make(hand.name + "Arrow", hand.transform).AddComponent<O_Arrow>();
