@@ -66,9 +66,12 @@ public static class Host
     static float F(string s) => float.Parse(s, CultureInfo.InvariantCulture);
     static Vector2 V(string x, string y) => new Vector2(F(x), F(y));
 
-    // A UI button press: the public method of that name on a component of the object.
+    // A UI button press: the public method of that name on a component of the object. Refused where no player could press:
+    // on an object holding a Button that is not interactable, and on an object kept across scenes.
     static void Call(GameObject g, string method, string[] args)
     {
+        if (g.keep) throw new InvalidOperationException(g.name + " is kept across scenes and holds no button");
+        if (g.components.OfType<UnityEngine.UI.Button>().Any(b => !b.interactable)) throw new InvalidOperationException(g.name + "'s button is not interactable");
         foreach (var c in g.components)
         {
             var m = c.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)

@@ -52,6 +52,11 @@ public static class TitleScene
         box.size = new Vector2(16, 12);
         box.offset = new Vector2(3.2f, 0);
         var touchPanel = SceneKit.Make("TouchPanel", canvas).AddComponent<O_DragPackTouchPanel>();
+        // Start runs in the order scripts are added, as a script execution order would set it: the map panel registers its
+        // listeners before M_TitleUIManager's Start posts to them, and that Start writes the tutorial's end before the pack
+        // slots read it. The other title scripts register in Awake.
+        var move = panelObject.AddComponent<O_DragPackMovePanel>();
+        var t = canvas.gameObject.AddComponent<M_TitleUIManager>();
         Transform packGroup1 = null;
         for (int p = 1; p <= VarList.allPackCount; p++)
         {
@@ -68,7 +73,6 @@ public static class TitleScene
             area.touchPanel = touchPanel;
             SceneKit.Make("PackDrag" + p, slot).AddComponent<O_PackSelectButtonDragPanel>();
         }
-        var move = panelObject.AddComponent<O_DragPackMovePanel>();
         move.dragSpeed = 2 * camera.orthographicSize; // divided by the screen height in Start: the map follows the finger
         move.moveSpeed = 10;
         move.leftUpPos = SceneKit.At("LeftUp", panelRect, -4.8f, 6);
@@ -78,17 +82,20 @@ public static class TitleScene
         packScroll.packPanel = panelRect;
         packScroll.listBar = SceneKit.At("PackListBar", step1, 0, -4.5f, false).gameObject;
 
-        // The stage list: one O_StageSelect per stage of the longest pack; children 0 image, 1 back image, 2 number,
-        // 3 shadow, 4 gold effect.
-        var stageButtons = new O_StageSelect[JsonHelper.FromJson<PackInfo>(((TextAsset)Resources.Load("PackInfo/packInfo")).text).Max(p => p.stageCount)];
+        // The stage list: 30 O_StageSelect, the most a pack holds (road30, "12 / 30"), in rows of three; O_StageScroll shows
+        // those up to the pack's count. The stage object is the button (its image); children 0 back image, 1 number,
+        // 2 frame, 3 shadow, 4 gold effect.
+        var stageButtons = new O_StageSelect[30];
         for (int s = 1; s <= stageButtons.Length; s++)
         {
-            var b = SceneKit.At("Stage" + s, stageScroll, -0.8f + 0.8f * (s - 1), 0).gameObject;
+            var b = SceneKit.At("Stage" + s, stageScroll, -0.8f + 0.8f * ((s - 1) % 3), -0.6f * ((s - 1) / 3)).gameObject;
             var select = b.AddComponent<O_StageSelect>();
             select.thisStage = s;
-            select.stageButtonImage = SceneKit.Make("Stage" + s + "Image", b.transform, typeof(Image), typeof(Button)).GetComponent<Image>();
+            select.stageButtonImage = b.AddComponent<Image>();
+            b.AddComponent<Button>();
             select.stageButtonBackImage = SceneKit.Make("Stage" + s + "Back", b.transform, typeof(Image), typeof(Button)).GetComponent<Image>();
             select.stageButtonText = SceneKit.Add<Text>("Stage" + s + "Text", b.transform);
+            SceneKit.Add<Image>("Stage" + s + "Frame", b.transform);
             SceneKit.Make("Stage" + s + "Shadow", b.transform);
             SceneKit.At("Stage" + s + "Gold", b.transform, 0, 0, false);
             stageButtons[s - 1] = select;
@@ -96,8 +103,6 @@ public static class TitleScene
         var stageScrollScript = stageScroll.gameObject.AddComponent<O_StageScroll>();
         stageScrollScript.stageButtons = stageButtons;
 
-        // M_TitleUIManager is added last, so the other title scripts have registered their listeners before its Start posts.
-        var t = canvas.gameObject.AddComponent<M_TitleUIManager>();
         t.mainCamera = camera;
         t.packSelectPanel = panelRect;
         t.packGroup1 = packGroup1;

@@ -231,18 +231,25 @@ public class EditTests : IDisposable
     [Fact]
     public void TheTitleCountsTheSavedStagesAndTheGamePlaysThem()
     {
+        Application.persistentDataPath = dir;
+        PlayerPrefs.SetInt("bestStage1", 3); // stages 1 to 3 cleared: stage 4 is open
         Open();
+        for (int i = 0; i < 3; i++)
+        {
+            Drag(0, 0, 2, 0);
+            Do("call Canvas ClickSetStageNew", "call Canvas ClickSaveBlock", "wait 1.5", "call Canvas ClickGoEdit", "wait 0.2");
+        }
+        Do("call Canvas ClickSetStageNew");
         Drag(0, 0, 0, 2, 2, 2);
         Step(3);
         Tap(0, 1);
-        Do("call Canvas ClickSaveBlock", "wait 1.5", "call Canvas ClickGoEdit", "wait 0.2");
-        Drag(0, 0, 2, 0);
-        Do("call Canvas ClickSetStageNew", "call Canvas ClickSaveBlock", "wait 1.5");
-        // A first run: touch to start leads through pack 1's stage list, one button per saved stage.
-        Do("call Canvas TouchToStart", "wait 1", "call Canvas ClickTutorial1", "wait 1.5");
-        Assert.Equal(2, M_GameManager.Instance.allStageCount);
-        Assert.Equal(new[] { "Stage1", "Stage2" }, EngineHost.GameObjects.Where(g => g.activeInHierarchy && g.GetComponent<O_StageSelect>() != null).Select(g => g.name));
-        Do("call Stage1 PointerDown", "wait 2");
+        Do("call Canvas ClickSaveBlock", "wait 1.5");
+        // Pack 1's stage list holds one button per saved stage.
+        Do("call Canvas TouchToStart", "wait 1", "click PackArea1", "wait 1.5");
+        Assert.Equal(4, M_GameManager.Instance.allStageCount);
+        Assert.Equal(new[] { "Stage1", "Stage2", "Stage3", "Stage4" }, EngineHost.GameObjects.Where(g => g.activeInHierarchy && g.GetComponent<O_StageSelect>() != null).Select(g => g.name));
+        Do("call Stage4 PointerDown", "wait 2");
+        Assert.Equal(4, M_GameManager.Instance.nowStageIndex);
         O_Block G(int x, int y) => EngineHost.GameObjects.Select(g => g.GetComponent<O_Block>()).Single(b => b != null && b.gameObject.activeInHierarchy && b.coor.x == x && b.coor.y == y);
         Assert.Equal((RoadType.UP_DOWN, NowDir.RIGHT, AimType.NO_AIM), (G(0, 1).roadType, G(0, 1).nowDir, G(0, 1).aimType));
         Assert.Equal((BlockType.AIM_BLOCK, AimType.RED), (G(2, 2).blockType, G(2, 2).aimType));

@@ -11,12 +11,12 @@ public class TitleTests : IDisposable
     readonly TextWriter console = Console.Out;
     readonly string dir = Path.Combine(Path.GetTempPath(), "title-" + Guid.NewGuid().ToString("N"));
 
-    // A returning player by default (the tutorial done, pack 1 cleared to stage 2), plus the given saved keys.
+    // A returning player by default (pack 1 cleared to stage 2, so the title ends the tutorial), plus the given saved keys.
     void Start(bool edit = false, bool returning = true, params (string key, int value)[] prefs)
     {
         EngineHost.Reset();
         Application.persistentDataPath = dir;
-        if (returning) { PlayerPrefs.SetInt("isFirst", 0); PlayerPrefs.SetInt("bestStage1", 2); PlayerPrefs.SetInt("visitCount", 1); }
+        if (returning) { PlayerPrefs.SetInt("bestStage1", 2); PlayerPrefs.SetInt("visitCount", 1); }
         foreach (var (key, value) in prefs) PlayerPrefs.SetInt(key, value);
         Console.SetOut(output);
         Host.Start(edit, dir);
@@ -78,8 +78,11 @@ public class TitleTests : IDisposable
     [Fact]
     public void AnOpenPackShowsItsStageListWithTheCameraOnItAndGoesBack()
     {
-        Start(prefs: new[] { ("bestStage1", 1), ("tier1_1", 3) });
-        Run("wait 1", "call Canvas TouchToStart", "wait 1", "click PackArea1", "wait 1.5");
+        // A first run: the tutorial into stage 1-1, its fewest-moves clear, back to the title.
+        Start(returning: false);
+        Run("wait 1", "call Canvas TouchToStart", "wait 1", "call Canvas ClickTutorial1", "wait 1.2", "call Canvas ClickTutorial2", "wait 1.5",
+            "tap 280 400", "tap 280 400", "tap 440 400", "tap 120 720", "tap 280 880", "tap 440 880", "wait 8", "call Canvas ClickTitleBack 1", "wait 2");
+        Run("call Canvas TouchToStart", "wait 1", "click PackArea1", "wait 1.5");
         Assert.Equal(2, M_GameManager.Instance.nowTitleIndex);
         Assert.Equal(2, Camera.main.orthographicSize, 2);
         Assert.Equal(0, Find("PackButton1").transform.position.x, 1);
@@ -89,12 +92,22 @@ public class TitleTests : IDisposable
         Assert.Equal(new[] { "01", "02", "03" }, stages.Select(s => s.stageButtonText.text));
         Assert.Equal(new[] { "tier3", "tier0", "tier0" }, stages.Select(s => s.stageButtonImage.sprite.name));
         Assert.Equal(new[] { true, true, false }, stages.Select(s => s.stageButtonImage.GetComponent<UnityEngine.UI.Button>().interactable));
+        Run("call Stage3 PointerDown", "call Manager SetPackGain 7", "wait 1"); // a locked stage, and no button at all
+        Assert.Contains("cannot do that: Stage3's button is not interactable", output.ToString());
+        Assert.Contains("cannot do that: Manager is kept across scenes", output.ToString());
+        Assert.Equal(-1, M_DataManager.Instance.GetPackGain(7));
+        Assert.True(SceneHas<M_TitleUIManager>());
         Assert.Equal(new[] { true, false, false }, stages.Select(s => s.transform.GetChild(4).gameObject.activeSelf));
 
         Run("call Canvas ClickBackStep", "wait 1.5");
         Assert.Equal(1, M_GameManager.Instance.nowTitleIndex);
         Assert.Equal(5, Camera.main.orthographicSize, 1);
         Assert.All(stages, s => Assert.False(s.gameObject.activeSelf));
+
+        // The next start of the program opens the list on the first tap too.
+        Start(returning: false);
+        Run("wait 1", "call Canvas TouchToStart", "wait 1", "click PackArea1", "wait 1.5");
+        Assert.Equal(2, M_GameManager.Instance.nowTitleIndex);
     }
 
     [Fact]
