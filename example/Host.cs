@@ -116,15 +116,15 @@ public static class Host
     // The mouse (and one touch) pressed at from, moved to `to`, released.
     static void Swipe(Vector2 from, Vector2 to)
     {
-        Input.SetTouches(new Touch(0, from, TouchPhase.Began));
+        Input.SetTouches(new Touch(from, TouchPhase.Began));
         EngineHost.Step();
         for (int i = 1; i <= 5 && from != to; i++)
         {
             var p = Vector2.Lerp(from, to, i / 5f);
-            Input.SetTouches(new Touch(0, p, TouchPhase.Moved, p - Vector2.Lerp(from, to, (i - 1) / 5f)));
+            Input.SetTouches(new Touch(p, TouchPhase.Moved, p - Vector2.Lerp(from, to, (i - 1) / 5f)));
             EngineHost.Step();
         }
-        Input.SetTouches(new Touch(0, to, TouchPhase.Ended));
+        Input.SetTouches(new Touch(to, TouchPhase.Ended));
         EngineHost.Step();
     }
 
@@ -132,7 +132,7 @@ public static class Host
     static void Route(float[] c)
     {
         var p = new Vector2(c[0], c[1]);
-        Input.SetTouches(new Touch(0, p, TouchPhase.Began));
+        Input.SetTouches(new Touch(p, TouchPhase.Began));
         EngineHost.Step();
         for (int k = 2; k + 1 < c.Length; k += 2)
         {
@@ -141,28 +141,28 @@ public static class Host
             for (int i = 1; i <= n; i++, EngineHost.Step())
             {
                 var q = Vector2.Lerp(from, to, (float)i / n);
-                Input.SetTouches(new Touch(0, q, TouchPhase.Moved, q - p));
+                Input.SetTouches(new Touch(q, TouchPhase.Moved, q - p));
                 p = q;
             }
         }
-        Input.SetTouches(new Touch(0, p, TouchPhase.Ended));
+        Input.SetTouches(new Touch(p, TouchPhase.Ended));
         EngineHost.Step();
     }
 
     static void Pinch(Vector2 centre, float d1, float d2)
     {
         Vector2 Off(float d) => new Vector2(d / 2, 0);
-        Input.SetTouches(new Touch(0, centre - Off(d1), TouchPhase.Began), new Touch(1, centre + Off(d1), TouchPhase.Began));
+        Input.SetTouches(new Touch(centre - Off(d1), TouchPhase.Began), new Touch(centre + Off(d1), TouchPhase.Began));
         EngineHost.Step();
         for (int i = 1; i <= 10; i++)
         {
             float d = d1 + (d2 - d1) * i / 10f, dp = d1 + (d2 - d1) * (i - 1) / 10f;
-            Input.SetTouches(new Touch(0, centre - Off(d), TouchPhase.Moved, Off(dp) - Off(d)), new Touch(1, centre + Off(d), TouchPhase.Moved, Off(d) - Off(dp)));
+            Input.SetTouches(new Touch(centre - Off(d), TouchPhase.Moved, Off(dp) - Off(d)), new Touch(centre + Off(d), TouchPhase.Moved, Off(d) - Off(dp)));
             EngineHost.Step();
         }
-        Input.SetTouches(new Touch(0, centre - Off(d2), TouchPhase.Stationary), new Touch(1, centre + Off(d2), TouchPhase.Ended));
+        Input.SetTouches(new Touch(centre - Off(d2), TouchPhase.Stationary), new Touch(centre + Off(d2), TouchPhase.Ended));
         EngineHost.Step();
-        Input.SetTouches(new Touch(0, centre - Off(d2), TouchPhase.Ended));
+        Input.SetTouches(new Touch(centre - Off(d2), TouchPhase.Ended));
         EngineHost.Step();
     }
 

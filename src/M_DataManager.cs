@@ -470,7 +470,7 @@ public class M_DataManager : MonoBehaviour, IEventListener
     /// An owned pack can never be taken away: asking to set false on a pack stored as true rewrites
     /// true. A pack stored as false, or not stored, takes the given value.
     /// </summary>
-    public void SetPackGain(int param, bool tmpBool)
+    public void SetPackGain(int param, bool tmpBool = true)
     {
         //기존값이 true이면 
         if (CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.HasKey("packGain" + param))
@@ -497,12 +497,6 @@ public class M_DataManager : MonoBehaviour, IEventListener
         {
             CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.SetBool("packGain" + param, tmpBool);
         }
-    }
-
-    // A bought or restored pack is owned.
-    public void SetPackGain(int param)
-    {
-        SetPackGain(param, true);
     }
     
 

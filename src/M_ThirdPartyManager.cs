@@ -109,7 +109,7 @@ public class M_ThirdPartyManager : MonoBehaviour
 
     public void UpdateAchievement(string achievementId)
     {
-        Debug.Log("Achievement unlocked: " + achievementId);
+        AdsAndServices.UpdateAchievement(achievementId);
     }
 
     public void ShowCrossMarketing()

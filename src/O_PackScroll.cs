@@ -16,7 +16,6 @@ public class O_PackScroll : MonoBehaviour
     {
         M_EventManager.Instance.AddListener(EVENT_TYPE.PACK_SELECT_BUTTONS_BEGIN_DRAG, OnEvent);
         M_EventManager.Instance.AddListener(EVENT_TYPE.PACK_SELECT_BUTTONS_DRAG, OnEvent);
-        M_EventManager.Instance.AddListener(EVENT_TYPE.PACK_SELECT_BUTTONS_END_DRAG, OnEvent);
         M_EventManager.Instance.AddListener(EVENT_TYPE.CHANGE_PACK_TO_PACK_SCROLL, OnEvent);
         M_EventManager.Instance.AddListener(EVENT_TYPE.MOVE_PACK_LIST_BAR, OnEvent);
     }
@@ -34,8 +33,6 @@ public class O_PackScroll : MonoBehaviour
                 float x = ((Vector2)param).x;
                 transform.position += new Vector3((x - beforeDragX) * 2f * Camera.main.orthographicSize / Screen.height, 0, 0);
                 beforeDragX = x;
-                break;
-            case EVENT_TYPE.PACK_SELECT_BUTTONS_END_DRAG:
                 break;
             case EVENT_TYPE.CHANGE_PACK_TO_PACK_SCROLL:
                 OnChangePackToPackScroll((int)param);

@@ -6,7 +6,6 @@ using UnityEngine;
 public static class AdsAndServices
 {
     public static void ShowBanner() => Console.WriteLine("[ads] banner shown");
-    public static void HideBanner() => Console.WriteLine("[ads] banner hidden");
     public static void DestroyBanner() => Console.WriteLine("[ads] banner destroyed");
     public static void ShowInterstitial() => Console.WriteLine("[ads] interstitial shown");
     public static void ShowRewardedVideo(Action onWatched)
@@ -16,6 +15,7 @@ public static class AdsAndServices
     }
     public static void ShowLeaderboard() => Console.WriteLine("[services] leaderboard shown");
     public static void ShowAchievements() => Console.WriteLine("[services] achievements shown");
+    public static void UpdateAchievement(string id) => Console.WriteLine("[services] achievement " + id + " unlocked");
     public static void ShowCrossPromotion() => Console.WriteLine("[services] cross-promotion shown");
 }
 

@@ -5,7 +5,6 @@ namespace UnityEngine
     // Orthographic: the screen's height spans 2 x orthographicSize world units around the camera's position.
     public class Camera : Behaviour
     {
-        public bool orthographic = true;
         public float orthographicSize = 5f;
 
         // The first active camera tagged MainCamera, else the first active camera.
@@ -85,7 +84,6 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
-        public bool enabled = true;
         public int sortingOrder;
     }
 
@@ -105,20 +103,12 @@ namespace UnityEngine
         readonly System.Collections.Generic.Dictionary<string, bool> bools = new System.Collections.Generic.Dictionary<string, bool>();
         public float stateLength = 1f;
         public void SetBool(string name, bool value) => bools[name] = value;
-        public bool GetBool(string name) => bools.TryGetValue(name, out var v) && v;
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { length = stateLength };
-    }
-
-    public class AudioClip : Object
-    {
-        public AudioClip(string name = "AudioClip") { this.name = name; }
     }
 
     public class AudioSource : Behaviour
     {
-        public AudioClip clip;
-        public bool mute, loop;
-        public float volume = 1f;
+        public bool mute;
         public bool isPlaying { get; private set; }
         public void Play() => isPlaying = true;
         public void Stop() => isPlaying = false;

@@ -21,16 +21,10 @@ namespace UnityEngine
         public override bool Equals(object o) => o is Object u ? this == u : o == null && destroyed;
         public override int GetHashCode() => base.GetHashCode();
 
-        public static Object Instantiate(Object original) => EngineHost.Clone(original, null, false, default, default);
-        public static Object Instantiate(Object original, Transform parent) => EngineHost.Clone(original, parent, false, default, default);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => EngineHost.Clone(original, null, true, position, rotation);
+        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)EngineHost.Clone(original, parent, false, default, default);
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) => EngineHost.Clone(original, parent, true, position, rotation);
-        public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Instantiate((Object)original, parent);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Instantiate((Object)original, position, rotation, parent);
 
-        // Destroy acts at the end of the frame (as in Unity); DestroyImmediate at once.
-        public static void Destroy(Object obj) { if (obj) EngineHost.pendingDestroy.Add(obj); }
+        // Destroys at once.
         public static void DestroyImmediate(Object obj) => EngineHost.DestroyNow(obj);
         public static void DontDestroyOnLoad(Object target)
         {
@@ -122,7 +116,6 @@ namespace UnityEngine
         internal bool deferred, awoken, enabledCalled, started;
 
         public T GetComponent<T>() => gameObject.GetComponent<T>();
-        public Component GetComponent(Type type) => gameObject.GetComponent(type);
         public T GetComponentInChildren<T>(bool includeInactive = false) => gameObject.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObject.GetComponentsInChildren<T>(includeInactive);
     }
@@ -135,7 +128,6 @@ namespace UnityEngine
             get => en;
             set { if (en == value) return; en = value; EngineHost.EnabledChanged(this); }
         }
-        public bool isActiveAndEnabled => en && gameObject.activeInHierarchy;
     }
 
     public class MonoBehaviour : Behaviour
@@ -186,7 +178,6 @@ namespace UnityEngine
         public Quaternion rotation { get => Quaternion.Euler(eulerAngles); set => eulerAngles = value.eulerAngles; }
 
         public Transform parent { get => parentT; set => SetParent(value, true); }
-        public void SetParent(Transform p) => SetParent(p, true);
         public void SetParent(Transform p, bool worldPositionStays)
         {
             if (ReferenceEquals(p, parentT)) return;
@@ -207,14 +198,6 @@ namespace UnityEngine
         public int childCount => children.Count;
         public int GetChildCount() => children.Count;
         public Transform GetChild(int index) => children[index];
-        public Transform Find(string n)
-        {
-            Transform t = this;
-            foreach (var part in n.Split('/'))
-                if ((t = t.children.FirstOrDefault(c => c.name == part)) == null) return null;
-            return t;
-        }
-        public int GetSiblingIndex() => parentT == null ? 0 : EngineHost.IndexOf(parentT.children, this);
         public void SetSiblingIndex(int index)
         {
             if (parentT == null) return;

@@ -17,7 +17,6 @@ namespace UnityEngine
 
         internal static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
-        internal static readonly List<Object> pendingDestroy = new List<Object>();
         internal static readonly Dictionary<string, Object> resources = new Dictionary<string, Object>();
         static readonly Dictionary<int, Action> scenes = new Dictionary<int, Action>();
         static readonly List<Component> pendingWake = new List<Component>(), pendingStart = new List<Component>();
@@ -91,12 +90,6 @@ namespace UnityEngine
             }
             coroutines.RemoveAll(c => c.done);
             FrameTick?.Invoke();
-            while (pendingDestroy.Count > 0)
-            {
-                var list = pendingDestroy.ToArray();
-                pendingDestroy.Clear();
-                foreach (var o in list) DestroyNow(o);
-            }
             while (pendingLoads.Count > 0)
             {
                 var (index, op) = pendingLoads[0];
@@ -134,7 +127,7 @@ namespace UnityEngine
             foreach (var go in objects.ToArray()) Kill(go, false);
             foreach (var o in resources.Values) if (o is GameObject go) Kill(go, false); else if (o != null) o.destroyed = true;
             objects.Clear(); resources.Clear(); scenes.Clear(); coroutines.Clear();
-            pendingWake.Clear(); pendingStart.Clear(); pendingDestroy.Clear(); pendingLoads.Clear();
+            pendingWake.Clear(); pendingStart.Clear(); pendingLoads.Clear();
             building = 0;
             QuitRequested = false;
             Time.Reset();
@@ -279,7 +272,6 @@ namespace UnityEngine
                 foreach (var kv in map)
                     if (kv.Key is Component sc) CopyFields(sc, (Component)kv.Value, map);
                 if (parent != null) root.transform.SetParent(parent, false);
-                if (!place && parent == null) { position = src.transform.position; rotation = src.transform.rotation; place = true; }
                 if (place) { root.transform.position = position; root.transform.rotation = rotation; }
             });
             return (Object)map[original];
@@ -417,9 +409,6 @@ namespace UnityEngine
         public static int frameCount { get; private set; }
         public static float deltaTime { get; private set; } = EngineHost.FrameTime;
         public static float unscaledDeltaTime { get; private set; } = EngineHost.FrameTime;
-        public static float time => (float)t;
-        public static float unscaledTime => (float)ut;
-        public static float realtimeSinceStartup => (float)ut;
 
         internal static void Advance()
         {
@@ -439,34 +428,31 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId;
         public Vector2 position, deltaPosition;
         public TouchPhase phase;
-        public Touch(int fingerId, Vector2 position, TouchPhase phase, Vector2 deltaPosition = default)
+        public Touch(Vector2 position, TouchPhase phase, Vector2 deltaPosition = default)
         {
-            this.fingerId = fingerId; this.position = position; this.phase = phase; this.deltaPosition = deltaPosition;
+            this.position = position; this.phase = phase; this.deltaPosition = deltaPosition;
         }
     }
 
     public static class Input
     {
-        static bool held, down, up;
+        static bool down, up;
         static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>();
         static Touch[] touches = new Touch[0];
 
         public static bool simulateMouseWithTouches { get; set; } = true;
         public static Vector3 mousePosition { get; private set; }
         public static bool GetMouseButtonDown(int button) => button == 0 && down;
-        public static bool GetMouseButton(int button) => button == 0 && held;
         public static bool GetMouseButtonUp(int button) => button == 0 && up;
         public static bool GetKeyDown(KeyCode key) => keys.Contains(key);
         public static int touchCount => touches.Length;
         public static Touch GetTouch(int index) => touches[index];
 
         // Host side.
-        public static void SetMouse(Vector3 screenPosition) => mousePosition = screenPosition;
-        public static void PressMouse() { down = held = true; }
-        public static void ReleaseMouse() { up = true; held = false; }
+        public static void PressMouse() { down = true; }
+        public static void ReleaseMouse() { up = true; }
         public static void PressKey(KeyCode key) => keys.Add(key);
 
         // The touches of this frame. After the frame, ended ones go and the rest become Stationary.
@@ -485,10 +471,10 @@ namespace UnityEngine
             down = up = false;
             keys.Clear();
             touches = touches.Where(x => x.phase != TouchPhase.Ended && x.phase != TouchPhase.Canceled)
-                .Select(x => new Touch(x.fingerId, x.position, TouchPhase.Stationary)).ToArray();
+                .Select(x => new Touch(x.position, TouchPhase.Stationary)).ToArray();
         }
 
-        internal static void Clear() { EndFrame(); held = false; touches = new Touch[0]; mousePosition = Vector3.zero; simulateMouseWithTouches = true; }
+        internal static void Clear() { EndFrame(); touches = new Touch[0]; mousePosition = Vector3.zero; simulateMouseWithTouches = true; }
     }
 
     public class AsyncOperation : YieldInstruction

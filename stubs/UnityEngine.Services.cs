@@ -40,7 +40,6 @@ namespace UnityEngine
     {
         public static bool isDebugBuild => false;
         public static void Log(object message) => Console.Out.WriteLine(message);
-        public static void LogWarning(object message) => Console.Out.WriteLine("Warning: " + message);
         public static void LogError(object message) => Console.Out.WriteLine("Error: " + message);
         public static void LogException(Exception e) => Console.Out.WriteLine("Exception: " + e);
     }
@@ -61,7 +60,6 @@ namespace UnityEngine
             return File.Exists(file) ? new TextAsset(File.ReadAllText(file)) { name = Path.GetFileName(path) } : null;
         }
 
-        public static T Load<T>(string path) where T : Object => Load(path) as T;
     }
 
     public static class JsonUtility
@@ -86,13 +84,8 @@ namespace UnityEngine
         internal static void Drop() => data = null;
 
         public static int GetInt(string key, int defaultValue = 0) => Get(key, "int") is string s ? int.Parse(s, inv) : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0f) => Get(key, "float") is string s ? float.Parse(s, inv) : defaultValue;
-        public static string GetString(string key, string defaultValue = "") => Get(key, "string") ?? defaultValue;
         public static void SetInt(string key, int value) => Set(key, "int", value.ToString(inv));
-        public static void SetFloat(string key, float value) => Set(key, "float", value.ToString("R", inv));
-        public static void SetString(string key, string value) => Set(key, "string", value);
         public static bool HasKey(string key) => D.ContainsKey(key);
-        public static void DeleteKey(string key) { if (D.Remove(key)) Save(); }
         public static void DeleteAll() { D.Clear(); Save(); }
         public static void Save()
         {
@@ -105,7 +98,6 @@ namespace UnityEngine
     {
         internal readonly List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>();
         public void AddField(string fieldName, string value) => fields.Add(new KeyValuePair<string, string>(fieldName, value));
-        public void AddField(string fieldName, int i) => AddField(fieldName, i.ToString(CultureInfo.InvariantCulture));
     }
 
     // A real HTTP POST of the form, in the background, with a 10 s timeout.

@@ -5,7 +5,6 @@ namespace UnityEngine.UI
     public class Graphic : MonoBehaviour
     {
         public Color color = Color.white;
-        public bool raycastTarget = true;
     }
 
     public class Image : Graphic
@@ -18,7 +17,6 @@ namespace UnityEngine.UI
     public class Text : Graphic
     {
         public string text = "";
-        public int fontSize = 14;
     }
 
     public class Selectable : MonoBehaviour
@@ -42,6 +40,5 @@ namespace UnityEngine.EventSystems
     public class PointerEventData
     {
         public Vector2 position, delta, pressPosition;
-        public int pointerId;
     }
 }

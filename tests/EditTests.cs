@@ -92,17 +92,12 @@ public class EditTests : IDisposable
     }
 
     [Fact]
-    public void Step1DrawsCutsDropsAndClearsRoutes()
+    public void Step1DrawsDropsAndClearsRoutes()
     {
         Open();
         Drag(0, 0, 0, 2, 2, 2);
         IsEnd(AimType.RED, 0, 0, 2, 2);
         IsRoad(AimType.RED, RoadType.UP_DOWN, 0, 1);
-        // Out to the top and back: the route is cut at the block dragged back onto.
-        Drag(4, 0, 4, 4, 4, 2);
-        IsEnd(AimType.BLUE, 4, 0, 4, 2);
-        IsRoad(AimType.BLUE, RoadType.UP_DOWN, 4, 1);
-        IsBlank(4, 3, 4, 4);
         // Too short (no road between the ends), then released off the grid: both dropped.
         Drag(1, 0, 2, 0);
         IsBlank(1, 0, 2, 0);

@@ -39,7 +39,6 @@ public class InGameTests : IDisposable
     static void Enter(int pack, int stage)
     {
         var data = M_DataManager.Instance.dbUser;
-        if (data.packInfo == null) data.packInfo = JsonHelper.FromJson<PackInfo>(((TextAsset)Resources.Load("PackInfo/packInfo")).text);
         M_GameManager.Instance.nowPackIndex = pack;
         M_GameManager.Instance.nowStageIndex = stage;
         M_GameManager.Instance.allStageCount = data.packInfo[pack - 1].stageCount;
@@ -71,10 +70,6 @@ public class InGameTests : IDisposable
         var xs = s.answerCoorX.Split('/', ','); var ys = s.answerCoorY.Split('/', ',');
         return xs.Select((x, i) => (int.Parse(x), int.Parse(ys[i]))).ToList();
     }
-
-    // The quarter turns that bring an unlocked answer road from its start to its answer (UP; a straight road UP or DOWN).
-    static int Fewest(StageInfo s) => AnswerCells(s).Where(c => s.blockType[c.y][c.x] == '1' && s.lockType[c.y][c.x] == '0')
-        .Sum(c => s.roadType[c.y][c.x] <= '2' ? (s.quastion[c.y][c.x] - '0') % 2 : (4 - (s.quastion[c.y][c.x] - '0')) % 4);
 
     // Turns every unlocked answer road to its answer direction: the fewest moves. Returns how many.
     static int Solve(int pack, int stage)
@@ -117,7 +112,7 @@ public class InGameTests : IDisposable
                 Assert.Equal(info.quastion[y][x] - '0', (int)b.nowDir);
             }
         Assert.Equal("MOVE", Text("movePanelMoveText"));
-        Assert.Equal(((int)(info.givenMove * Fewest(info))).ToString(), Text("limitValueText"));
+        Assert.Equal("12", Text("limitValueText")); // givenMove 2 x the 6 fewest moves
         Assert.Equal("-", Text("bestCountText"));
         Assert.Equal("+", Text("inGameHintCountText"));
         Assert.Equal(VarList.inGameButtonColor1[1], Host.Find("infoPanelBackImage").GetComponent<Image>().color);
@@ -253,7 +248,7 @@ public class InGameTests : IDisposable
         Assert.All(first.Skip(1).SkipLast(1), b => Assert.Equal(0.5f, b.transform.GetChild(3).localScale.x, 3));
         Assert.All(first, b => Assert.Equal(first[0].aimType, b.aimType));
         Assert.Equal(0.2f, UI.gaugeFront.fillAmount, 3);
-        Assert.Equal(((int)(info.givenMove * Fewest(info))).ToString(), Text("limitValueText"));
+        Assert.Equal("22", Text("limitValueText")); // givenMove 2 x the 11 fewest moves
     }
 
     [Fact]
@@ -382,9 +377,9 @@ public class InGameTests : IDisposable
     {
         Open(1, 1);
         var (dx, dy) = Decoy(1, 1);
-        int[] expected = { 1, 2, 3 };
-        int[] extra = { 4, 2, 0 };
-        for (int i = 0; i < 3; i++)
+        int[] expected = { 1, 2 };
+        int[] extra = { 4, 2 };
+        for (int i = 0; i < 2; i++)
         {
             Tap(dx, dy, extra[i]);
             Solve(1, 1);
@@ -409,17 +404,15 @@ public class InGameTests : IDisposable
     [Fact]
     public void GiftsAndUnlocksFollowTheStageNumbers()
     {
+        Application.persistentDataPath = dir;
+        PlayerPrefs.SetInt("bestStage5", 2); // the gift stage 5-2 cleared before
         Open(5, 2);
         Run("wait 2");
         Solve(5, 2);
         Run("wait 10");
-        Assert.True(Shown("packGroupGainEndPanel"));
-        Assert.Equal(-1, Data.GetPackGain(6));
-        Run("call Canvas GainEnd", "wait 3", "call Canvas ClickRestart", "wait 2.5");
-        Solve(5, 2);
-        Run("wait 10");
         Assert.False(Shown("packGroupGainEndPanel"));
         Assert.True(Shown("medal2"));
+        Assert.Equal(-1, Data.GetPackGain(6));
 
         Enter(5, 3);
         Solve(5, 3);

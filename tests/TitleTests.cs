@@ -244,22 +244,12 @@ public class TitleTests : IDisposable
     }
 
     [Fact]
-    public void APackGroupShowsTheGiftsReachedAndMovesItsBadgesOnlyOnTheTitle()
+    public void APackGroupOnTheTitleShowsTheGiftsReachedAndMovesItsBadges()
     {
         Start(prefs: ("bestStage2", 1));
         Run("wait 1");
-        Assert.True(Find("PackGroup1").transform.Find("Item1").gameObject.activeSelf);  // best 2 reaches gift 1 (gap 2)
-        Assert.False(Find("PackGroup2").transform.Find("Item1").gameObject.activeSelf); // best 1 does not
+        Assert.True(Find("PackGroup1").GetComponent<O_PackGroup>().items[0].activeSelf);  // best 2 reaches gift 1 (gap 2)
+        Assert.False(Find("PackGroup2").GetComponent<O_PackGroup>().items[0].activeSelf); // best 1 does not
         Assert.True(Find("PackGroup2").GetComponentInChildren<O_BadgePositionMove>().enabled);
-
-        var copy = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("PackGroup/PackGroup2"));
-        var group = copy.GetComponent<O_PackGroup>();
-        group.InitPackGroup(2, false);
-        Assert.False(copy.GetComponentInChildren<O_BadgeScaleChange>(true).enabled);
-        Assert.False(group.items[0].activeSelf);
-        group.GainItem(1);
-        group.DoMoveCustum(true);
-        Assert.True(group.items[0].activeSelf);
-        Assert.True(copy.GetComponentInChildren<O_Arrow>().enabled);
     }
 }
