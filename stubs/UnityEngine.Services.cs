@@ -1,7 +1,6 @@
 // Stands in for Unity's services: Application, Screen, Debug, Resources, TextAsset, JsonUtility, PlayerPrefs, WWW, WWWForm.
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Net.Http;
 using System.Text.Json;
@@ -73,18 +72,14 @@ namespace UnityEngine
     // Keys live in persistentDataPath/playerprefs.json: read on first use, written on each change.
     public static class PlayerPrefs
     {
-        static Dictionary<string, string[]> data;
+        static Dictionary<string, int> data;
         static string FilePath => Path.Combine(Application.persistentDataPath, "playerprefs.json");
-        static Dictionary<string, string[]> D => data ?? (data = File.Exists(FilePath)
-            ? JsonSerializer.Deserialize<Dictionary<string, string[]>>(File.ReadAllText(FilePath)) : new Dictionary<string, string[]>());
-        static readonly CultureInfo inv = CultureInfo.InvariantCulture;
-
-        static string Get(string key, string type) => D.TryGetValue(key, out var v) && v[0] == type ? v[1] : null;
-        static void Set(string key, string type, string value) { D[key] = new[] { type, value }; Save(); }
+        static Dictionary<string, int> D => data ?? (data = File.Exists(FilePath)
+            ? JsonSerializer.Deserialize<Dictionary<string, int>>(File.ReadAllText(FilePath)) : new Dictionary<string, int>());
         internal static void Drop() => data = null;
 
-        public static int GetInt(string key, int defaultValue = 0) => Get(key, "int") is string s ? int.Parse(s, inv) : defaultValue;
-        public static void SetInt(string key, int value) => Set(key, "int", value.ToString(inv));
+        public static int GetInt(string key, int defaultValue = 0) => D.TryGetValue(key, out var v) ? v : defaultValue;
+        public static void SetInt(string key, int value) { D[key] = value; Save(); }
         public static bool HasKey(string key) => D.ContainsKey(key);
         public static void DeleteAll() { D.Clear(); Save(); }
         public static void Save()
