@@ -539,9 +539,11 @@ public class M_DataManager : MonoBehaviour, IEventListener
         }
         else
         {
-            // A new DBUser gives fields their type defaults, so packInfo starts as null on this
-            // path.
+            // A new DBUser gives fields their type defaults; the pack list set on the component
+            // is carried over, so packInfo is not lost on this path.
+            PackInfo[] tmpPackInfo = dbUser.packInfo;
             dbUser = new DBUser();
+            dbUser.packInfo = tmpPackInfo;
 
             InitData();
             LoadData();

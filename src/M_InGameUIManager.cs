@@ -217,10 +217,10 @@ public class M_InGameUIManager : MonoBehaviour,
         if (isActive)
         {
             M_GameManager.Instance.isPause = true;
+            rewardConfirmPanel.DOKill();
             rewardConfirmPanel.DOFade(0f, 0f).SetUpdate(true);
             M_SoundManager.Instance.click.Play();
             rewardConfirmPanel.gameObject.SetActive(true);
-            rewardConfirmPanel.DOKill();
             rewardConfirmPanel.DOFade(0.7f, 0.5f).SetUpdate(true);
             rewardConfirmPopUp.DOKill();
             rewardConfirmPopUp.DOScale(1f, 0.5f).SetUpdate(true).SetEase(Ease.OutBack);

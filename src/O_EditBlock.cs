@@ -146,9 +146,9 @@ public class O_EditBlock : MonoBehaviour {
 				blockSprite.DOFade (0, 0);
 				emptyText.SetActive (false);
 			} 
-			// Non-road blocks are drawn dimmed in this step, and only road blocks show the lock
-			// icon.
-			if (blockType != BlockType.ROAD_BLOCK) {
+			// Other non-road blocks are drawn dimmed in this step (empty ones stay hidden), and
+			// only road blocks show the lock icon.
+			else if (blockType != BlockType.ROAD_BLOCK) {
 				blockSprite.DOFade (0.5f, 0);
 			} else if (lockType == LockType.LOCK) {
 				lockImage.SetActive (true);

@@ -568,6 +568,12 @@ public class O_EditGameFlow : MonoBehaviour
                         //길의 마지막 블록이고 에임블록이 아닌 길블록이라면
                         if (touchTarget.aimType == AimType.NO_AIM && IsNearBlock(tmpList[tmpList.Count - 1], touchTarget))
                         {
+                            // A release on the neighbour joins it to the route first, as a drag
+                            // step would.
+                            if (!tmpList.Contains(touchTarget) && SetDragRoad(tmpList[tmpList.Count - 1], touchTarget))
+                            {
+                                tmpList.Add(touchTarget);
+                            }
                             //마지막 블록을 에임블록으로 설정
                             touchTarget.BlockType = BlockType.AIM_BLOCK;
                             touchTarget.RoadType = RoadType.NO_ROAD;
@@ -581,6 +587,7 @@ public class O_EditGameFlow : MonoBehaviour
                             // route's first block here, so CheckClear traces the path from each
                             // end.
                             aimBlockList.Add(storeRouteList[(AimType)nowSelectBlockColor][0]);
+                            storeRouteList[(AimType)nowSelectBlockColor][0].blockSprite.sprite = aimBlockSprite;
                             //색상 초기화
                             ChangeColorTurn();
                             //길과 시작점을 제외한 블록타입 길로 변경
@@ -820,6 +827,7 @@ public class O_EditGameFlow : MonoBehaviour
                             blockItem.blockSprite.sprite = aimBlockSprite;
                             blockItem.blockSprite.color = aimBlockColor[(int)blockItem.aimType];
                             blockItem.isRoute = false;
+                            aimBlockList.Remove(blockItem);
                         }
                         storeRouteList[nowColor].Clear();
                         colorUse[(int)nowColor] = false;

@@ -44,6 +44,8 @@ public class EditTests : IDisposable
     // A drag from cell to cell (x, y pairs), released on the last.
     static void Drag(params int[] c) => Host.Execute("path " + string.Join(" ", Enumerable.Range(0, c.Length / 2).Select(i => At(c[2 * i], c[2 * i + 1]))));
     static void Tap(int x, int y) => Host.Execute("tap " + At(x, y));
+    // One frame of the finger on a cell, as a quick finger that moves and lifts in the same frame.
+    static void Finger(TouchPhase phase, int x, int y) { Input.SetTouches(new Touch(Camera.main.WorldToScreenPoint(B(x, y).transform.position), phase)); EngineHost.Step(); }
     static void Step(int n) { for (int i = 0; i < n; i++) Host.Execute("call Canvas ClickControlNowStep true"); }
 
     static void IsEnd(AimType c, params int[] xy) { for (int i = 0; i < xy.Length; i += 2) { var b = B(xy[i], xy[i + 1]); Assert.Equal((BlockType.AIM_BLOCK, c), (b.blockType, b.aimType)); } }
@@ -98,6 +100,7 @@ public class EditTests : IDisposable
         Drag(0, 0, 0, 2, 2, 2);
         IsEnd(AimType.RED, 0, 0, 2, 2);
         IsRoad(AimType.RED, RoadType.UP_DOWN, 0, 1);
+        Assert.Equal(("aimBlock", "aimBlock"), (B(0, 0).blockSprite.sprite.name, B(2, 2).blockSprite.sprite.name));
         // Too short (no road between the ends), then released off the grid: both dropped.
         Drag(1, 0, 2, 0);
         IsBlank(1, 0, 2, 0);
@@ -108,6 +111,12 @@ public class EditTests : IDisposable
         IsBlank(0, 0, 0, 1, 0, 2, 1, 2, 2, 2);
         Drag(1, 1, 3, 1);
         IsEnd(AimType.RED, 1, 1, 3, 1);
+        // Lifted on the next block in the frame that leaves the last: that block closes the route.
+        Finger(TouchPhase.Began, 0, 3); Finger(TouchPhase.Moved, 1, 3); Finger(TouchPhase.Moved, 2, 3); Finger(TouchPhase.Ended, 3, 3);
+        IsEnd(AimType.BLUE, 0, 3, 3, 3);
+        IsRoad(AimType.BLUE, RoadType.LEFT_RIGHT, 1, 3, 2, 3);
+        Tap(3, 3);
+        IsBlank(0, 3, 1, 3, 2, 3, 3, 3);
         NoErrors();
     }
 
@@ -139,6 +148,8 @@ public class EditTests : IDisposable
         Open();
         Drag(0, 0, 0, 2, 2, 2);
         Step(2);
+        // Empty blocks are hidden, the other non-road blocks dimmed.
+        Assert.Equal((0f, 0.5f), (B(4, 4).blockSprite.color.a, B(0, 0).blockSprite.color.a));
         Tap(0, 1); Tap(1, 2); Tap(0, 0);
         Assert.Equal((LockType.LOCK, LockType.LOCK, LockType.UNLOCK), (B(0, 1).lockType, B(1, 2).lockType, B(0, 0).lockType));
         Assert.True(B(1, 2).transform.GetChild(2).gameObject.activeSelf);
@@ -267,6 +278,20 @@ public class EditTests : IDisposable
         IsRoad(AimType.RED, RoadType.LEFT_RIGHT, 2, 0);
         IsRoad(AimType.RED, RoadType.UP_LEFT, 3, 0);
         IsRoad(AimType.RED, RoadType.UP_DOWN, 3, 1);
+        NoErrors();
+    }
+
+    [Fact]
+    public void AClearedRoutesEndsAreNoLongerTraced()
+    {
+        Open();
+        Drag(1, 0, 1, 1, 0, 1, 0, 2);
+        Drag(2, 1, 3, 1, 3, 2);
+        Tap(3, 1);
+        Step(3);
+        // Three turns open the bend toward its end below and the cleared end at its right.
+        Tap(1, 1); Tap(1, 1); Tap(1, 1);
+        Assert.Equal(AimType.RED, B(1, 1).aimType);
         NoErrors();
     }
 
