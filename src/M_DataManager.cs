@@ -531,8 +531,8 @@ public class M_DataManager : MonoBehaviour, IEventListener
 
     void OnUserLoad()
     {
-        // A missing visitCount key is read as a fresh install: every field is reset and defaults
-        // are written before loading.
+        // A missing visitCount key is read as a fresh install: every field but the pack list is
+        // reset and defaults are written before loading.
         if(CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.HasKey("visitCount"))
         {
             LoadData();
