@@ -634,7 +634,7 @@ public class M_EditUIManager : MonoBehaviour, IEventListener
     public void ClickGameClearNextButton()
     {
         M_GameManager.Instance.nowStageIndex += 1;
-        M_EventManager.Instance.PostNotification(EventList.EVENT_TYPE.CHANGE_SCENE, this, 2);
+        M_EventManager.Instance.PostNotification(EventList.EVENT_TYPE.CHANGE_SCENE, this, (int)EnumList.ScenceIndex.SCENE_INDEX_MAIN);
     }
     
     /// <summary>
@@ -750,7 +750,7 @@ public class M_EditUIManager : MonoBehaviour, IEventListener
 
     public void ClickRestart()
     {
-        M_EventManager.Instance.PostNotification(EventList.EVENT_TYPE.CHANGE_SCENE, this, 2);
+        M_EventManager.Instance.PostNotification(EventList.EVENT_TYPE.CHANGE_SCENE, this, (int)EnumList.ScenceIndex.SCENE_INDEX_MAIN);
     }
 
     public IEnumerator ActiveControlLoading()

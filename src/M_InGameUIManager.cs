@@ -1467,7 +1467,7 @@ public class M_InGameUIManager : MonoBehaviour,
     {
         M_SoundManager.Instance.click.Play();
         M_GameManager.Instance.nowStageIndex++;
-        M_EventManager.Instance.PostNotification(EventList.EVENT_TYPE.CHANGE_SCENE, this, 2);
+        M_EventManager.Instance.PostNotification(EventList.EVENT_TYPE.CHANGE_SCENE, this, (int)EnumList.ScenceIndex.SCENE_INDEX_MAIN);
     }
 
     #region 게임 SliderClear
@@ -2221,7 +2221,7 @@ public class M_InGameUIManager : MonoBehaviour,
     {
         Time.timeScale = 1f;
         M_SoundManager.Instance.click.Play();
-        M_EventManager.Instance.PostNotification(EventList.EVENT_TYPE.CHANGE_SCENE, this, 2);
+        M_EventManager.Instance.PostNotification(EventList.EVENT_TYPE.CHANGE_SCENE, this, (int)EnumList.ScenceIndex.SCENE_INDEX_MAIN);
     }
 
     public IEnumerator ActiveControlLoading()
