@@ -151,8 +151,8 @@ public class O_EditGameFlow : MonoBehaviour
             {
                 Coor nowCoor = new Coor(x, y);
                 // Colour is stored as a letter: value 0 becomes 'A' and 1 becomes 'B', matching
-                // the char-minus-65 read in InitBlock.
-                nowMapInfoArr[0].aimType[y] += Convert.ToChar((int)blockList[nowCoor].aimType + 65);
+                // InitBlock, which subtracts 'A'.
+                nowMapInfoArr[0].aimType[y] += Convert.ToChar((int)blockList[nowCoor].aimType + 'A');
             }
         }
 
@@ -195,20 +195,20 @@ public class O_EditGameFlow : MonoBehaviour
         }
 
         //정답 루트 저장
-        foreach (List<O_EditBlock> blallss in storeRouteList.Values)
+        foreach (List<O_EditBlock> route in storeRouteList.Values)
         {
             // Each non-empty route adds its x values to answerCoorX and its y values to
             // answerCoorY, separated by commas and closed with '/'. Routes follow storeRouteList's
             // enumeration order. Routes (0,0)(1,0)(1,1) and (3,2)(3,3) give X "0,1,1/3,3" and Y
             // "0,0,1/2,3" once the last '/' is cut below.
-            if (blallss.Count > 0)
+            if (route.Count > 0)
             {
-                for (int i = 0; i < blallss.Count; i++)
+                for (int i = 0; i < route.Count; i++)
                 {
-                    nowMapInfoArr[0].answerCoorX += blallss[i].coor.x.ToString();
-                    nowMapInfoArr[0].answerCoorY += blallss[i].coor.y.ToString();
+                    nowMapInfoArr[0].answerCoorX += route[i].coor.x.ToString();
+                    nowMapInfoArr[0].answerCoorY += route[i].coor.y.ToString();
 
-                    if (i != blallss.Count - 1)
+                    if (i != route.Count - 1)
                     {
                         nowMapInfoArr[0].answerCoorX += ",";
                         nowMapInfoArr[0].answerCoorY += ",";
@@ -532,9 +532,9 @@ public class O_EditGameFlow : MonoBehaviour
     {
         // Index 0 and the last index are the two end blocks, so they stay AIM_BLOCK. With two or
         // fewer blocks nothing changes.
-        for (int i = 1; i < storeRouteList[(AimType)tmpNowColor].Count - 1; i++)
+        for (int i = 1; i < storeRouteList[tmpNowColor].Count - 1; i++)
         {
-            storeRouteList[(AimType)tmpNowColor][i].BlockType = BlockType.ROAD_BLOCK;
+            storeRouteList[tmpNowColor][i].BlockType = BlockType.ROAD_BLOCK;
         }
     }
 
@@ -558,10 +558,10 @@ public class O_EditGameFlow : MonoBehaviour
                     //정답길에 2개이상의 블록이 있을때
                     if (storeRouteList[(AimType)nowSelectBlockColor].Count > 2)
                     {
-                            // A route is kept only if it has more than two blocks, so at least one
-                            // road cell lies between its ends.
-                            M_SoundManager.Instance.pipeRotate.Play();
-                            touchTarget = hit.collider.gameObject.GetComponent<O_EditBlock>();
+                        // A route is kept only if it has more than two blocks, so at least one
+                        // road cell lies between its ends.
+                        M_SoundManager.Instance.pipeRotate.Play();
+                        touchTarget = hit.collider.gameObject.GetComponent<O_EditBlock>();
                         // The release must land on an uncoloured block that is either the last
                         // route block or a direct neighbour of it.
                         List<O_EditBlock> tmpList = storeRouteList[(AimType)nowSelectBlockColor];
@@ -577,7 +577,7 @@ public class O_EditGameFlow : MonoBehaviour
                             //마지막 블록을 에임블록으로 설정
                             touchTarget.BlockType = BlockType.AIM_BLOCK;
                             touchTarget.RoadType = RoadType.NO_ROAD;
-                            touchTarget.AimType = ((AimType)nowSelectBlockColor);
+                            touchTarget.AimType = (AimType)nowSelectBlockColor;
                             touchTarget.blockSprite.color = aimBlockColor[(int)touchTarget.aimType];
                             touchTarget.blockSprite.sprite = aimBlockSprite;
                             aimBlockList.Add(touchTarget);
@@ -1124,17 +1124,17 @@ public class O_EditGameFlow : MonoBehaviour
     void InitBlock(Coor tmpCoor, StageInfo tmpNowMapInfo)
     {
         //블록 초기화 준비
-        int nowAllY = tmpCoor.y;
+        int nowY = tmpCoor.y;
         int nowX = tmpCoor.x;
 
         //블록의 타입 읽어와 할당
-        int tmpNowBlockType = int.Parse(tmpNowMapInfo.blockType[nowAllY][nowX].ToString());
+        int tmpNowBlockType = int.Parse(tmpNowMapInfo.blockType[nowY][nowX].ToString());
         //블록의 색 타입 읽어와 할당
-        int tmpAimColor = int.Parse((tmpNowMapInfo.aimType[nowAllY][nowX] - 65).ToString());
+        int tmpAimColor = tmpNowMapInfo.aimType[nowY][nowX] - 'A';
         //블록의 도로 타입 읽어와 할당
-        int tmpRoadType = int.Parse(tmpNowMapInfo.roadType[nowAllY][nowX].ToString());
+        int tmpRoadType = int.Parse(tmpNowMapInfo.roadType[nowY][nowX].ToString());
         //물음표 여부 읽어와 할당
-        int quastion = int.Parse(tmpNowMapInfo.quastion[nowAllY][nowX].ToString());
+        int quastion = int.Parse(tmpNowMapInfo.quastion[nowY][nowX].ToString());
 
         blockList[tmpCoor].Init((BlockType)tmpNowBlockType, (AimType)tmpAimColor, (RoadType)tmpRoadType, (NowDir)quastion, tmpCoor);
     }
@@ -1256,7 +1256,7 @@ public class O_EditGameFlow : MonoBehaviour
             }
             else if (tmpX > widthStick)
             {
-                xValue = Mathf.Abs(widthStick - (tmpX));
+                xValue = Mathf.Abs(widthStick - tmpX);
             }
             else
             {
@@ -1285,7 +1285,7 @@ public class O_EditGameFlow : MonoBehaviour
             }
             else if (tmpY > heightStick)
             {
-                yValue = Mathf.Abs(heightStick - (tmpY));
+                yValue = Mathf.Abs(heightStick - tmpY);
             }
             else
             {

@@ -337,7 +337,7 @@ public class O_GameFlow : MonoBehaviour, IEventListener
         int y = tmpCoor.y;
         int x = tmpCoor.x;
         int tmpNowBlockType = tmpNowMapInfo.blockType[y][x] - '0';
-        int tmpAimColor = tmpNowMapInfo.aimType[y][x] - 65;
+        int tmpAimColor = tmpNowMapInfo.aimType[y][x] - 'A';
         int tmpRoadType = tmpNowMapInfo.roadType[y][x] - '0';
         int tmpLockType = tmpNowMapInfo.lockType[y][x] - '0';
         int quastion = tmpNowMapInfo.quastion[y][x] - '0';
