@@ -202,18 +202,18 @@ public class M_EditUIManager : MonoBehaviour, IEventListener
     /// </summary>
     private void CalculateNowStageRangeInNowPack()
     {
-        O_FileControl o_FileControl = new O_FileControl();
-        o_FileControl.CreateDir("Pack" + nowSetPack);
-        var info = new DirectoryInfo(o_FileControl.PathForDocuments() + "/Pack" + nowSetPack);
-        var fileInfo = info.GetFiles();
+        O_FileControl fileControl = new O_FileControl();
+        fileControl.CreateDir("Pack" + nowSetPack);
+        var info = new DirectoryInfo(fileControl.PathForDocuments() + "/Pack" + nowSetPack);
+        var files = info.GetFiles();
 
-        var length = fileInfo.Length;
+        var length = files.Length;
         int count = 0;
 		
         for(int i = 0; i < length; i++)
         {
             
-            if(fileInfo[i].Extension.Equals(".json"))
+            if(files[i].Extension.Equals(".json"))
             {
                 count++;
 

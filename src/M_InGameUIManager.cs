@@ -1289,8 +1289,8 @@ public class M_InGameUIManager : MonoBehaviour,
     /// </summary>
     public IEnumerator GainEndCor()
     {
-        O_PackGroup tmp = topPackGroupObject.GetComponent<O_PackGroup>();
-        tmp.DoMoveCustum(false);
+        O_PackGroup packGroup = topPackGroupObject.GetComponent<O_PackGroup>();
+        packGroup.DoMoveCustum(false);
         topPackGroupObject.transform.DOLocalMove(packGroupFirstPos.localPosition, 0.3f);
         packGroupGainEndPanel.SetActive(false);
         packGroupBackImage.DOFade(0f, 0.3f);
@@ -1303,7 +1303,7 @@ public class M_InGameUIManager : MonoBehaviour,
         });
         yield return new WaitForSeconds(0.3f);
         packGroupBackImage.gameObject.SetActive(false);
-        tmp.DoMoveCustum(true);
+        packGroup.DoMoveCustum(true);
     }
 
     #region 게임 클리어 메소드 with UI
@@ -1811,8 +1811,8 @@ public class M_InGameUIManager : MonoBehaviour,
         gameClearPanel.gameObject.SetActive(true);
 
         packGroupGainEndPanel.SetActive(false);
-        O_PackGroup tmp = topPackGroupObject.GetComponent<O_PackGroup>();
-        tmp.DoMoveCustum(false);
+        O_PackGroup packGroup = topPackGroupObject.GetComponent<O_PackGroup>();
+        packGroup.DoMoveCustum(false);
 
         topPackGroupObject.transform.parent.parent = showPackGainPanel;
         packGroupGainEndPanel.transform.SetSiblingIndex(packGroupGainEndPanel.transform.parent.childCount - 1);
@@ -1822,7 +1822,7 @@ public class M_InGameUIManager : MonoBehaviour,
         packGroupBackImage.DOFade(0.9f, 0.3f);
         topPackGroupObject.transform.DOScale(1.2f, 0.3f);
         yield return new WaitForSeconds(0.3f);
-        tmp.DoMoveCustum(true);
+        packGroup.DoMoveCustum(true);
         yield return new WaitForSeconds(0.3f);
 
         M_SoundManager.Instance.gainReady.Play();
@@ -1833,7 +1833,7 @@ public class M_InGameUIManager : MonoBehaviour,
         pointEffect2.gameObject.SetActive(true);
         pointEffect.DOScale(1f, 0.1f);
 
-        tmp.GainItem(tmpIndex);
+        packGroup.GainItem(tmpIndex);
         M_SoundManager.Instance.gainReady.Stop();
         M_SoundManager.Instance.itemGain.Play();
         yield return new WaitForSeconds(0.05f);

@@ -30,7 +30,7 @@ public UnityEngine.GameObject editButton;
 public UnityEngine.GameObject titleStepBack;
 public UnityEngine.GameObject titleStoreButton;
 public UnityEngine.GameObject firstStepPanel;
-private UnityEngine.GameObject nowPoolObject;
+private UnityEngine.GameObject packGroupObject;
 private PackInfo[] packInfo;
 public UnityEngine.UI.Image backButtonImage;
 public UnityEngine.UI.Image backButtonBackImage;
@@ -998,20 +998,20 @@ private System.Collections.Generic.List<UnityEngine.Transform> packGroupTransLis
         M_DataManager.Instance.dbUser.packInfo = packInfo;
         // The last JSON entry gets no button and is not counted in allPackCount. With 6 entries,
         // packs 1 to 5 are bound to the first 5 children of packSelectPanel.
-        int length = packInfo.Length - 1;
+        int packCount = packInfo.Length - 1;
 
-        M_GameManager.Instance.allPackCount = length;
+        M_GameManager.Instance.allPackCount = packCount;
 
-        for (int i = 0; i < length; i++)
+        for (int i = 0; i < packCount; i++)
         {
 
 
-            nowPoolObject = packSelectPanel.GetChild(i).gameObject;
+            packGroupObject = packSelectPanel.GetChild(i).gameObject;
             // Entries are appended on every call, including the re-init after a purchase. Lookups
             // by pack index only read the first allPackCount entries, which are the same child
             // transforms each time.
-            packGroupTransList.Add(nowPoolObject.transform);
-            O_PackSelectButton packSelectButton = nowPoolObject.transform.GetChild(0).GetComponent<O_PackSelectButton>();
+            packGroupTransList.Add(packGroupObject.transform);
+            O_PackSelectButton packSelectButton = packGroupObject.transform.GetChild(0).GetComponent<O_PackSelectButton>();
 
             if (packSelectButton != null)
             {

@@ -163,25 +163,25 @@ public class O_DragPackMovePanel : MonoBehaviour
         // The corner is read before the pivot moves and is used below to rebuild correctPos from
         // the new offsets.
         Vector3 trmpVec = leftUpPos.position;
-        Vector2 clickTransform = Camera.main.ScreenToWorldPoint(param);
-        RaycastHit2D hit = Physics2D.Raycast(clickTransform, Vector2.zero, 100f);
+        Vector2 clickWorldPos = Camera.main.ScreenToWorldPoint(param);
+        RaycastHit2D hit = Physics2D.Raycast(clickWorldPos, Vector2.zero, 100f);
         if (hit.collider != null && hit.collider.tag.Equals("PackSelectPanel"))
         {
             Vector2 pivot = rectTrans.pivot;
 
             // The hit point normalised between the fixed real corners gives the new pivot: 0 at
             // left/bottom and 1 at right/top.
-            Vector2 tmp = new Vector2(
+            Vector2 newPivot = new Vector2(
                 (hit.point.x - leftUpRealPos.position.x) / (rightDownRealPos.position.x - leftUpRealPos.position.x),
                 (hit.point.y - rightDownRealPos.position.y) / (leftUpRealPos.position.y - rightDownRealPos.position.y)
             );
 
-            Vector2 tmpPivot = tmp - pivot;
+            Vector2 pivotDelta = newPivot - pivot;
 
-            float deltaX = rectTrans.sizeDelta.x * tmpPivot.x;
-            float deltaY = rectTrans.sizeDelta.y * tmpPivot.y;
+            float deltaX = rectTrans.sizeDelta.x * pivotDelta.x;
+            float deltaY = rectTrans.sizeDelta.y * pivotDelta.y;
 
-            rectTrans.pivot = tmp;
+            rectTrans.pivot = newPivot;
             rectTrans.anchoredPosition += new Vector2(deltaX, deltaY);
 
         }

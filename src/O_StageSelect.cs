@@ -109,12 +109,12 @@ public class O_StageSelect : MonoBehaviour
         // still top tier.
         isGoldenActive = false;
 
-        int tier = thisStage / 10;
+        int tens = thisStage / 10;
 
         string stageText;
 
         // Stages below 10 get a leading zero, so stage 7 shows "07" and stage 12 shows "12".
-        if (tier < 1)
+        if (tens < 1)
             stageText = "0" + thisStage.ToString();
         else
             stageText = thisStage.ToString();

@@ -11,13 +11,13 @@ public class O_BadgeFadeMoveObject : MonoBehaviour {
 
 	Vector3 firstPos;
 	Animator animator;
-	Image sprite;
+	Image image;
 
 	void Awake()
 	{
 		firstPos = transform.localPosition;
 		animator = GetComponent<Animator>();
-		sprite = GetComponent<Image>();
+		image = GetComponent<Image>();
 	}
 
 	public void OnEnable()
@@ -34,11 +34,11 @@ public class O_BadgeFadeMoveObject : MonoBehaviour {
 	public IEnumerator TransformCor(bool isFirst)
 	{
 		// Hidden during the cool time.
-		sprite.enabled = false;
+		image.enabled = false;
 		if(!isFirst)
 			yield return new WaitForSeconds(coolTime);
 		
-		sprite.enabled = true;
+		image.enabled = true;
 		animator.SetBool("isFadeIn", true);
 		transform.localPosition = firstPos;
 		this.transform.DOLocalMove(firstPos + new Vector3(rightMoveAmount, upMoveAmount, 0f), moveTime).SetEase(Ease.Linear);
