@@ -1,101 +1,107 @@
-using UnityEngine;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
 using DG.Tweening;
+using NorvelixLibrary;
+using NorvelixLibrary.EventList;
+using UnityEngine;
+using UnityEngine.UI;
 
-public class M_TitleUIManager : UnityEngine.MonoBehaviour, NorvelixLibrary.IEventListener
+public class M_TitleUIManager : MonoBehaviour, IEventListener
 {
-    public UnityEngine.GameObject road30;
-public UnityEngine.GameObject[] nonePack1;
-public UnityEngine.GameObject emptyPanel;
-private bool isFirst;
-public UnityEngine.Transform noadsButton;
-public UnityEngine.Sprite[] tierSprite;
-public UnityEngine.Sprite[] circleSprite;
-private UnityEngine.Vector3 centerPanelPivot;
-private UnityEngine.Vector3 leftPanelPivot;
-private UnityEngine.Vector3 rightPanelPivot;
-public UnityEngine.Transform titleStep0;
-public UnityEngine.Transform titleStep1;
-public UnityEngine.Transform titleStep2;
-public UnityEngine.Transform stageScroll;
-public UnityEngine.Transform stageScrollAfterPivot;
-public UnityEngine.Transform titleStep1Basic;
-public UnityEngine.Transform titleStep1BasicAfterPivot;
-private UnityEngine.Vector3 packScrollFirstPos;
-private UnityEngine.Vector3 titleStep1BasicFirstPos;
-private UnityEngine.Vector3 titleStep1BasicAfterPos;
-private UnityEngine.Vector3 stageScrollAfterPos;
-private UnityEngine.Vector3 stageScrollFirstPos;
-public UnityEngine.Transform titleStepPanelPivot;
-public UnityEngine.GameObject editButton;
-public UnityEngine.GameObject titleStepBack;
-public UnityEngine.GameObject titleStoreButton;
-public UnityEngine.GameObject firstStepPanel;
-private UnityEngine.GameObject packGroupObject;
-private PackInfo[] packInfo;
-public UnityEngine.UI.Image backButtonImage;
-public UnityEngine.UI.Image backButtonBackImage;
-public UnityEngine.UI.Image backButtonIcon;
-public UnityEngine.UI.Image stageSelectBackImage;
-public O_StageScroll stageScrollScript;
-public UnityEngine.UI.Image fadeImage;
-public UnityEngine.Transform packSelectEffect;
-public UnityEngine.GameObject newPackPanel;
-public UnityEngine.UI.Image newPackPanelBackImage;
-public UnityEngine.Transform newPackPanelPopUp;
-public UnityEngine.UI.Image newPackPanelPopUpTop;
-public UnityEngine.UI.Image newPackPanelPopUpButton;
-public UnityEngine.UI.Image newPackPanelPopUpCicle;
-public UnityEngine.UI.Text newPackPanelPopUpNameText;
-public UnityEngine.GameObject buyPackPanel;
-public UnityEngine.UI.Image buyPackPanelBackImage;
-public UnityEngine.Transform buyPackPanelPopUp;
-public UnityEngine.UI.Image buyPackPanelPopUpTop;
-public UnityEngine.UI.Text buyPackPanelPopUpNameText;
-public UnityEngine.UI.Image buyPackPanelPopUpBuyButton;
-public UnityEngine.UI.Image buyPackPanelPopUpCicle;
-public UnityEngine.UI.Text buyPackPanelPopUpClearText;
-public UnityEngine.GameObject storePanel;
-public UnityEngine.UI.Image storePanelBackImage;
-public UnityEngine.Transform storePanelPopUp;
-public UnityEngine.Transform RewardPanel;
-public UnityEngine.UI.Image HintRewardBackImage;
-public UnityEngine.Transform packGroup1;
-public UnityEngine.Camera mainCamera;
-private UnityEngine.Vector3 beforFocusCameraPos;
-public UnityEngine.GameObject listCirclePanel;
-public UnityEngine.GameObject listCirclePanelPack1;
-public UnityEngine.UI.Text haveHintCount;
-public UnityEngine.Transform TitleStepPanelRightPivot;
-public UnityEngine.Transform TitleStepPanelLeftPivot;
-public UnityEngine.GameObject gameExitPanel;
-public UnityEngine.GameObject gameExitPopUp;
-private bool isExitPopUp;
-public UnityEngine.Transform[] button3;
-private int button3Index;
-public UnityEngine.GameObject rateUsPanel;
-public UnityEngine.GameObject rateUsPopUp;
-private UnityEngine.Coroutine stepCor;
-public UnityEngine.GameObject StageStepBackPanel;
-public UnityEngine.GameObject tutorialPanel;
-public UnityEngine.UI.Image tutorialPanelBackImage;
-public UnityEngine.Transform tutorialPanelPopUp;
-public UnityEngine.GameObject tutorialGuidePanel;
-public UnityEngine.GameObject tutorialHand1;
-public UnityEngine.GameObject tutorialHand2;
-public UnityEngine.Transform stageButton1;
-public UnityEngine.UI.Image backColor;
-public UnityEngine.UI.Image packNameBarImage;
-public UnityEngine.UI.Image packStageProgressFrontImage;
-public UnityEngine.UI.Image packStageProgressBackImage;
-public UnityEngine.UI.Text packButtonNameText;
-public UnityEngine.UI.Text packStageProgressText;
-public UnityEngine.Transform packSelectPanel;
-private System.Collections.Generic.List<UnityEngine.Transform> packGroupTransList = new System.Collections.Generic.List<UnityEngine.Transform>();
+    public GameObject road30;
+    public GameObject[] nonePack1;
+    public GameObject emptyPanel;
+    private bool isFirst;
+    public Transform noadsButton;
+    public Sprite[] tierSprite;
+    public Sprite[] circleSprite;
+    private Vector3 centerPanelPivot;
+    private Vector3 leftPanelPivot;
+    private Vector3 rightPanelPivot;
+    public Transform titleStep0;
+    public Transform titleStep1;
+    public Transform titleStep2;
+    public Transform stageScroll;
+    public Transform stageScrollAfterPivot;
+    public Transform titleStep1Basic;
+    public Transform titleStep1BasicAfterPivot;
+    private Vector3 packScrollFirstPos;
+    private Vector3 titleStep1BasicFirstPos;
+    private Vector3 titleStep1BasicAfterPos;
+    private Vector3 stageScrollAfterPos;
+    private Vector3 stageScrollFirstPos;
+    public Transform titleStepPanelPivot;
+    public GameObject editButton;
+    public GameObject titleStepBack;
+    public GameObject titleStoreButton;
+    public GameObject firstStepPanel;
+    private GameObject packGroupObject;
+    private PackInfo[] packInfo;
+    public Image backButtonImage;
+    public Image backButtonBackImage;
+    public Image backButtonIcon;
+    public Image stageSelectBackImage;
+    public O_StageScroll stageScrollScript;
+    public Image fadeImage;
+    public Transform packSelectEffect;
+    public GameObject newPackPanel;
+    public Image newPackPanelBackImage;
+    public Transform newPackPanelPopUp;
+    public Image newPackPanelPopUpTop;
+    public Image newPackPanelPopUpButton;
+    public Image newPackPanelPopUpCicle;
+    public Text newPackPanelPopUpNameText;
+    public GameObject buyPackPanel;
+    public Image buyPackPanelBackImage;
+    public Transform buyPackPanelPopUp;
+    public Image buyPackPanelPopUpTop;
+    public Text buyPackPanelPopUpNameText;
+    public Image buyPackPanelPopUpBuyButton;
+    public Image buyPackPanelPopUpCicle;
+    public Text buyPackPanelPopUpClearText;
+    public GameObject storePanel;
+    public Image storePanelBackImage;
+    public Transform storePanelPopUp;
+    public Transform RewardPanel;
+    public Image HintRewardBackImage;
+    public Transform packGroup1;
+    public Camera mainCamera;
+    private Vector3 beforFocusCameraPos;
+    public GameObject listCirclePanel;
+    public GameObject listCirclePanelPack1;
+    public Text haveHintCount;
+    public Transform TitleStepPanelRightPivot;
+    public Transform TitleStepPanelLeftPivot;
+    public GameObject gameExitPanel;
+    public GameObject gameExitPopUp;
+    private bool isExitPopUp;
+    public Transform[] button3;
+    private int button3Index;
+    public GameObject rateUsPanel;
+    public GameObject rateUsPopUp;
+    private Coroutine stepCor;
+    public GameObject StageStepBackPanel;
+    public GameObject tutorialPanel;
+    public Image tutorialPanelBackImage;
+    public Transform tutorialPanelPopUp;
+    public GameObject tutorialGuidePanel;
+    public GameObject tutorialHand1;
+    public GameObject tutorialHand2;
+    public Transform stageButton1;
+    public Image backColor;
+    public Image packNameBarImage;
+    public Image packStageProgressFrontImage;
+    public Image packStageProgressBackImage;
+    public Text packButtonNameText;
+    public Text packStageProgressText;
+    public Transform packSelectPanel;
+    private List<Transform> packGroupTransList = new List<Transform>();
     private void OnRewardEffect()
     {
         StartCoroutine(VideoReward());
     }
-    public System.Collections.IEnumerator VideoReward()
+    public IEnumerator VideoReward()
     {
         // Scales the panel in over 0.2 s, holds it for 1.5 s, then scales it out and deactivates
         // it once the 0.2 s shrink has ended.
@@ -119,7 +125,7 @@ private System.Collections.Generic.List<UnityEngine.Transform> packGroupTransLis
     }
     public void CheatKeyHint()
     {
-        M_EventManager.Instance.PostNotification(NorvelixLibrary.EventList.EVENT_TYPE.UPDATE_DB_HINT_COUNT, this, 1);
+        M_EventManager.Instance.PostNotification(EVENT_TYPE.UPDATE_DB_HINT_COUNT, this, 1);
     }
     public void ActiveCotrolStorePanel(bool isActive)
     {
@@ -130,7 +136,7 @@ private System.Collections.Generic.List<UnityEngine.Transform> packGroupTransLis
                 // The gold particle notice is posted only on the stage step (title index 2).
                 if (M_GameManager.Instance.nowTitleIndex == 2)
                 {
-                    M_EventManager.Instance.PostNotification(NorvelixLibrary.EventList.EVENT_TYPE.GOLD_PARTICLE_CONTROL_STORE_PANEL, this, true);
+                    M_EventManager.Instance.PostNotification(EVENT_TYPE.GOLD_PARTICLE_CONTROL_STORE_PANEL, this, true);
 
                 }
                 haveHintCount.text = "You have now " + M_DataManager.Instance.dbUser.remainHint+" hint.";
@@ -150,7 +156,7 @@ private System.Collections.Generic.List<UnityEngine.Transform> packGroupTransLis
             {
                 if (M_GameManager.Instance.nowTitleIndex == 2)
                 {
-                    M_EventManager.Instance.PostNotification(NorvelixLibrary.EventList.EVENT_TYPE.GOLD_PARTICLE_CONTROL_STORE_PANEL, this, false);
+                    M_EventManager.Instance.PostNotification(EVENT_TYPE.GOLD_PARTICLE_CONTROL_STORE_PANEL, this, false);
 
                 }
                 storePanelPopUp.DOScale(0, 0.3f).SetEase(Ease.InBack);
@@ -221,7 +227,7 @@ private System.Collections.Generic.List<UnityEngine.Transform> packGroupTransLis
                 M_DataManager.Instance.SetPackGain(i + 1, true);
                 ActiveCotrolNewPackPanel(true, i + 1);
             
-                M_EventManager.Instance.PostNotification(NorvelixLibrary.EventList.EVENT_TYPE.CHANGE_PACK_TO_PACK_SCROLL, this, i + 1);
+                M_EventManager.Instance.PostNotification(EVENT_TYPE.CHANGE_PACK_TO_PACK_SCROLL, this, i + 1);
 
                 break;
             }
@@ -259,7 +265,7 @@ private System.Collections.Generic.List<UnityEngine.Transform> packGroupTransLis
             });
         }
     }
-    public System.Collections.IEnumerator Start()
+    public IEnumerator Start()
     {
 
 
@@ -340,7 +346,7 @@ private System.Collections.Generic.List<UnityEngine.Transform> packGroupTransLis
         yield return null;
 
 
-            M_EventManager.Instance.PostNotification(NorvelixLibrary.EventList.EVENT_TYPE.UPDATE_DB_VISIT_COUNT, this);
+            M_EventManager.Instance.PostNotification(EVENT_TYPE.UPDATE_DB_VISIT_COUNT, this);
 
             if (M_DataManager.Instance.dbUser.visitCount == VarList.showRateVisitCount)
             {
@@ -358,48 +364,48 @@ private System.Collections.Generic.List<UnityEngine.Transform> packGroupTransLis
     }
     void InitEventListener()
     {
-        M_EventManager.Instance.AddListener(NorvelixLibrary.EventList.EVENT_TYPE.CHANGE_TITLE_STEP_STAGE, OnEvent);
-        M_EventManager.Instance.AddListener(NorvelixLibrary.EventList.EVENT_TYPE.CHANGE_IN_GAME_SCENCE, OnEvent);
-        M_EventManager.Instance.AddListener(NorvelixLibrary.EventList.EVENT_TYPE.CLICK_PACK_BUTTON_BUY, OnEvent);
-        M_EventManager.Instance.AddListener(NorvelixLibrary.EventList.EVENT_TYPE.UPDATE_DB_IS_BUY_NO_ADS, OnEvent);
-        M_EventManager.Instance.AddListener(NorvelixLibrary.EventList.EVENT_TYPE.UPDATE_BUY_PACK_INIT, OnEvent);
-        M_EventManager.Instance.AddListener(NorvelixLibrary.EventList.EVENT_TYPE.UPDATE_DB_HINT_COUNT_APPLY, OnEvent);
-        M_EventManager.Instance.AddListener(NorvelixLibrary.EventList.EVENT_TYPE.REWARD_EFFECT, OnEvent);
-        M_EventManager.Instance.AddListener(NorvelixLibrary.EventList.EVENT_TYPE.TITLE_CAMERA_FOCUS_TRUE, OnEvent);
-        M_EventManager.Instance.AddListener(NorvelixLibrary.EventList.EVENT_TYPE.TITLE_CAMERA_FOCUS_FALSE, OnEvent);
+        M_EventManager.Instance.AddListener(EVENT_TYPE.CHANGE_TITLE_STEP_STAGE, OnEvent);
+        M_EventManager.Instance.AddListener(EVENT_TYPE.CHANGE_IN_GAME_SCENCE, OnEvent);
+        M_EventManager.Instance.AddListener(EVENT_TYPE.CLICK_PACK_BUTTON_BUY, OnEvent);
+        M_EventManager.Instance.AddListener(EVENT_TYPE.UPDATE_DB_IS_BUY_NO_ADS, OnEvent);
+        M_EventManager.Instance.AddListener(EVENT_TYPE.UPDATE_BUY_PACK_INIT, OnEvent);
+        M_EventManager.Instance.AddListener(EVENT_TYPE.UPDATE_DB_HINT_COUNT_APPLY, OnEvent);
+        M_EventManager.Instance.AddListener(EVENT_TYPE.REWARD_EFFECT, OnEvent);
+        M_EventManager.Instance.AddListener(EVENT_TYPE.TITLE_CAMERA_FOCUS_TRUE, OnEvent);
+        M_EventManager.Instance.AddListener(EVENT_TYPE.TITLE_CAMERA_FOCUS_FALSE, OnEvent);
 
 
 
     }
-    public void OnEvent(NorvelixLibrary.EventList.EVENT_TYPE eventType, Component sender, object param = null)
+    public void OnEvent(EVENT_TYPE eventType, Component sender, object param = null)
     {
         switch (eventType)
         {
-            case NorvelixLibrary.EventList.EVENT_TYPE.CHANGE_TITLE_STEP_STAGE:
+            case EVENT_TYPE.CHANGE_TITLE_STEP_STAGE:
                 OnChangeTitleStepStage();
                 break;
-            case NorvelixLibrary.EventList.EVENT_TYPE.CHANGE_IN_GAME_SCENCE:
+            case EVENT_TYPE.CHANGE_IN_GAME_SCENCE:
                 OnChangeInGameScence();
                 break;
-            case NorvelixLibrary.EventList.EVENT_TYPE.CLICK_PACK_BUTTON_BUY:
+            case EVENT_TYPE.CLICK_PACK_BUTTON_BUY:
                 OnClickPackButtonBuy((int)param);
                 break;
-            case NorvelixLibrary.EventList.EVENT_TYPE.UPDATE_DB_IS_BUY_NO_ADS:
+            case EVENT_TYPE.UPDATE_DB_IS_BUY_NO_ADS:
                 OnUpdateDbIsBuyNoAds((bool)param);
                 break;
-            case NorvelixLibrary.EventList.EVENT_TYPE.UPDATE_BUY_PACK_INIT:
+            case EVENT_TYPE.UPDATE_BUY_PACK_INIT:
                 OnUpdateBuyPackInit((int)param);
                 break;
-            case NorvelixLibrary.EventList.EVENT_TYPE.UPDATE_DB_HINT_COUNT_APPLY:
+            case EVENT_TYPE.UPDATE_DB_HINT_COUNT_APPLY:
                 OnUpdateDbHintCountApply();
                 break;
-            case NorvelixLibrary.EventList.EVENT_TYPE.REWARD_EFFECT:
+            case EVENT_TYPE.REWARD_EFFECT:
                 OnRewardEffect();
                 break;
-            case NorvelixLibrary.EventList.EVENT_TYPE.TITLE_CAMERA_FOCUS_TRUE:
+            case EVENT_TYPE.TITLE_CAMERA_FOCUS_TRUE:
                 OnTitleCameraFocusTrue((int)param);
                 break;
-            case NorvelixLibrary.EventList.EVENT_TYPE.TITLE_CAMERA_FOCUS_FALSE:
+            case EVENT_TYPE.TITLE_CAMERA_FOCUS_FALSE:
                 OnTitleCameraFocusFalse();
                 break;
             default:
@@ -415,13 +421,13 @@ private System.Collections.Generic.List<UnityEngine.Transform> packGroupTransLis
         mainCamera.DOOrthoSize(2, 0.6f);
         // param is a 1-based pack number and must be between 1 and allPackCount, or the list index
         // is out of range.
-        M_EventManager.Instance.PostNotification(NorvelixLibrary.EventList.EVENT_TYPE.TITLE_CAMERA_FOCUS_TRUE_TO_PANEL, this, packGroupTransList[param-1]);
+        M_EventManager.Instance.PostNotification(EVENT_TYPE.TITLE_CAMERA_FOCUS_TRUE_TO_PANEL, this, packGroupTransList[param-1]);
     }
     void OnTitleCameraFocusFalse()
     {
         mainCamera.DOPause();
         mainCamera.DOOrthoSize(5, 1).SetEase(Ease.OutBack);
-        M_EventManager.Instance.PostNotification(NorvelixLibrary.EventList.EVENT_TYPE.TITLE_CAMERA_FOCUS_FALSE_TO_PANEL, this);
+        M_EventManager.Instance.PostNotification(EVENT_TYPE.TITLE_CAMERA_FOCUS_FALSE_TO_PANEL, this);
     }
 
     void OnUpdateDbHintCountApply()
@@ -438,7 +444,7 @@ private System.Collections.Generic.List<UnityEngine.Transform> packGroupTransLis
         ActiveCotrolBuyPackPanel(false, 0);
         ActiveCotrolNewPackPanel(true, tmpIndex);
         InitPackInfo();
-        M_EventManager.Instance.PostNotification(NorvelixLibrary.EventList.EVENT_TYPE.MOVE_PACK_LIST_BAR, this, true);
+        M_EventManager.Instance.PostNotification(EVENT_TYPE.MOVE_PACK_LIST_BAR, this, true);
     }
     void OnUpdateDbIsBuyNoAds(bool param)
     {
@@ -457,14 +463,14 @@ private System.Collections.Generic.List<UnityEngine.Transform> packGroupTransLis
             gameExitPanel.SetActive(true);
             // isExitPopUp alternates between show and hide. The Escape key and the pop-up buttons
             // both go through this one toggle.
-            gameExitPanel.GetComponent<UnityEngine.UI.Image>().DOFade(0.9f, 0.1f);
+            gameExitPanel.GetComponent<Image>().DOFade(0.9f, 0.1f);
             gameExitPopUp.transform.DOScale(1, 0.1f);
             isExitPopUp = true;
         }
         else
         {
             gameExitPopUp.transform.DOScale(0, 0.1f);
-            gameExitPanel.GetComponent<UnityEngine.UI.Image>().DOFade(0, 0.1f).OnComplete(delegate ()
+            gameExitPanel.GetComponent<Image>().DOFade(0, 0.1f).OnComplete(delegate ()
             {
                 gameExitPanel.SetActive(false);
             });
@@ -478,7 +484,7 @@ private System.Collections.Generic.List<UnityEngine.Transform> packGroupTransLis
         {
             // Range with int arguments excludes the upper bound, so this picks 0, 1 or 2. The
             // index is kept so the hide call targets the same button.
-            button3Index = UnityEngine.Random.Range(0, 3);
+            button3Index = Random.Range(0, 3);
             button3[button3Index].DOScale(0, 0);
             button3[button3Index].gameObject.SetActive(true);
             button3[button3Index].DOScale(1, 0.2f).SetEase(Ease.OutBack);
@@ -497,13 +503,13 @@ private System.Collections.Generic.List<UnityEngine.Transform> packGroupTransLis
         if (isActive)
         {
             rateUsPanel.SetActive(true);
-            rateUsPanel.GetComponent<UnityEngine.UI.Image>().DOFade(0.9f, 0.1f);
+            rateUsPanel.GetComponent<Image>().DOFade(0.9f, 0.1f);
             rateUsPopUp.transform.DOScale(1, 0.1f);
         }
         else
         {
             rateUsPopUp.transform.DOScale(0, 0.1f);
-            rateUsPanel.GetComponent<UnityEngine.UI.Image>().DOFade(0, 0.1f).OnComplete(delegate ()
+            rateUsPanel.GetComponent<Image>().DOFade(0, 0.1f).OnComplete(delegate ()
             {
                 rateUsPanel.SetActive(false);
             });
@@ -511,7 +517,7 @@ private System.Collections.Generic.List<UnityEngine.Transform> packGroupTransLis
 
     }
 
-    public System.Collections.IEnumerator ChangeStepTo(int param)
+    public IEnumerator ChangeStepTo(int param)
     {
         switch (param)
         {
@@ -521,7 +527,7 @@ private System.Collections.Generic.List<UnityEngine.Transform> packGroupTransLis
                 titleStep0.gameObject.SetActive(false);
                 titleStep1Basic.DOKill();
                 InitStageInfo();
-                M_EventManager.Instance.PostNotification(NorvelixLibrary.EventList.EVENT_TYPE.MOVE_PACK_LIST_BAR, this, false);
+                M_EventManager.Instance.PostNotification(EVENT_TYPE.MOVE_PACK_LIST_BAR, this, false);
                 titleStepBack.transform.DOKill();
                
 
@@ -535,7 +541,7 @@ private System.Collections.Generic.List<UnityEngine.Transform> packGroupTransLis
 
 
 
-                M_EventManager.Instance.PostNotification(NorvelixLibrary.EventList.EVENT_TYPE.INACTIVE_STAGE_BUTTOM,this, M_GameManager.Instance.nowPackIndex);
+                M_EventManager.Instance.PostNotification(EVENT_TYPE.INACTIVE_STAGE_BUTTOM,this, M_GameManager.Instance.nowPackIndex);
                 StartCoroutine(StageScrollScript());
                 PackSelectEffect(true);
                 // The title index is updated before the delays. Store-panel particle checks during
@@ -555,13 +561,13 @@ private System.Collections.Generic.List<UnityEngine.Transform> packGroupTransLis
 
                 break;
             case 2:
-                M_EventManager.Instance.PostNotification(NorvelixLibrary.EventList.EVENT_TYPE.STAGE_GOLD_PARTICLE_INACTIVE, this, true);
+                M_EventManager.Instance.PostNotification(EVENT_TYPE.STAGE_GOLD_PARTICLE_INACTIVE, this, true);
                 ActiveButton3(true);
 
                 titleStep0.gameObject.SetActive(false);
                 titleStep1.gameObject.SetActive(true);
                 titleStep1Basic.gameObject.SetActive(true);
-                M_EventManager.Instance.PostNotification(NorvelixLibrary.EventList.EVENT_TYPE.MOVE_PACK_LIST_BAR, this, true);
+                M_EventManager.Instance.PostNotification(EVENT_TYPE.MOVE_PACK_LIST_BAR, this, true);
 
                 titleStep1Basic.DOKill();
 
@@ -588,7 +594,7 @@ private System.Collections.Generic.List<UnityEngine.Transform> packGroupTransLis
                     
                     // The stage buttons are disabled only after the basic panel has slid back. The
                     // panel is still visibly moving until then.
-                    M_EventManager.Instance.PostNotification(NorvelixLibrary.EventList.EVENT_TYPE.INACTIVE_STAGE_BUTTOM, this);
+                    M_EventManager.Instance.PostNotification(EVENT_TYPE.INACTIVE_STAGE_BUTTOM, this);
                 });
                 break;
             default:
@@ -609,7 +615,7 @@ private System.Collections.Generic.List<UnityEngine.Transform> packGroupTransLis
             for (int i = 0; i < 4; i++)
             {
                 
-                UnityEngine.UI.Image tmpImg = packSelectEffect.GetChild(i).GetComponent<UnityEngine.UI.Image>();
+                Image tmpImg = packSelectEffect.GetChild(i).GetComponent<Image>();
                 tmpImg.DOKill();
                 tmpImg.color = VarList.mainColor2[M_GameManager.Instance.nowPackIndex];
                 tmpImg.DOFade(0.15f, 0);
@@ -622,7 +628,7 @@ private System.Collections.Generic.List<UnityEngine.Transform> packGroupTransLis
  
             for (int i = 0; i < 4; i++)
             {
-                UnityEngine.UI.Image tmpImg = packSelectEffect.GetChild(i).GetComponent<UnityEngine.UI.Image>();
+                Image tmpImg = packSelectEffect.GetChild(i).GetComponent<Image>();
                 tmpImg.DOKill();
                 // All four fades take 0.6 s, so only the last one deactivates the object.
                 if (i == 3)
@@ -640,7 +646,7 @@ private System.Collections.Generic.List<UnityEngine.Transform> packGroupTransLis
             }
         }
     }
-    public System.Collections.IEnumerator StageScrollScript()
+    public IEnumerator StageScrollScript()
     {
         // Waits two frames, so the stage-button init runs after everything the step change did in
         // this frame.
@@ -667,7 +673,7 @@ private System.Collections.Generic.List<UnityEngine.Transform> packGroupTransLis
         {
 
 
-            M_EventManager.Instance.PostNotification(NorvelixLibrary.EventList.EVENT_TYPE.CHANGE_SCENE, this, (int)EnumList.ScenceIndex.SCENE_INDEX_MAIN);
+            M_EventManager.Instance.PostNotification(EVENT_TYPE.CHANGE_SCENE, this, (int)EnumList.ScenceIndex.SCENE_INDEX_MAIN);
 
 
 
@@ -681,7 +687,7 @@ private System.Collections.Generic.List<UnityEngine.Transform> packGroupTransLis
         {
             case (int)EnumList.TiTleState.TITLE_STATE_0:
 
-                M_EventManager.Instance.PostNotification(NorvelixLibrary.EventList.EVENT_TYPE.INACTIVE_STAGE_BUTTOM, this);
+                M_EventManager.Instance.PostNotification(EVENT_TYPE.INACTIVE_STAGE_BUTTOM, this);
                 titleStep1Basic.transform.DOKill();
                 // The panel starts at the right pivot but keeps its own resting height, so only
                 // its x is tweened to the center.
@@ -703,7 +709,7 @@ private System.Collections.Generic.List<UnityEngine.Transform> packGroupTransLis
                 {
                     titleStep0.gameObject.SetActive(false);
                 });
-                M_EventManager.Instance.PostNotification(NorvelixLibrary.EventList.EVENT_TYPE.MOVE_PACK_LIST_BAR, this, true);
+                M_EventManager.Instance.PostNotification(EVENT_TYPE.MOVE_PACK_LIST_BAR, this, true);
                 M_GameManager.Instance.nowTitleIndex = 1;
                 titleStoreButton.SetActive(true);
                 titleStoreButton.transform.DOScale(1, 0.2f).SetEase(Ease.OutBack);
@@ -730,7 +736,7 @@ private System.Collections.Generic.List<UnityEngine.Transform> packGroupTransLis
 
                 break;
             case (int)EnumList.TiTleState.TITLE_STATE_2:
-                M_EventManager.Instance.PostNotification(NorvelixLibrary.EventList.EVENT_TYPE.STAGE_GOLD_PARTICLE_INACTIVE, this, true);
+                M_EventManager.Instance.PostNotification(EVENT_TYPE.STAGE_GOLD_PARTICLE_INACTIVE, this, true);
                 StageStepBackPanel.SetActive(false);
                 if (stepCor != null)
                 {
@@ -756,10 +762,10 @@ private System.Collections.Generic.List<UnityEngine.Transform> packGroupTransLis
                 ActiveButton3(true);
 
                 titleStoreButton.SetActive(true);
-                M_EventManager.Instance.PostNotification(NorvelixLibrary.EventList.EVENT_TYPE.CHANGE_PACK_TO_PACK_SCROLL, this, M_GameManager.Instance.nowPackIndex);
+                M_EventManager.Instance.PostNotification(EVENT_TYPE.CHANGE_PACK_TO_PACK_SCROLL, this, M_GameManager.Instance.nowPackIndex);
                 titleStoreButton.transform.DOScale(1, 0.2f).SetEase(Ease.OutBack);
                 titleStepBack.SetActive(false);
-                M_EventManager.Instance.PostNotification(NorvelixLibrary.EventList.EVENT_TYPE.INACTIVE_STAGE_BUTTOM, this);
+                M_EventManager.Instance.PostNotification(EVENT_TYPE.INACTIVE_STAGE_BUTTOM, this);
                 titleStep1Basic.transform.DOKill();
                 titleStep1Basic.transform.position = new Vector3(rightPanelPivot.x, titleStep1BasicFirstPos.y, rightPanelPivot.z);
                 titleStep1Basic.transform.gameObject.SetActive(true);
@@ -776,7 +782,7 @@ private System.Collections.Generic.List<UnityEngine.Transform> packGroupTransLis
                 {
                     titleStep0.gameObject.SetActive(false);
                 });
-                M_EventManager.Instance.PostNotification(NorvelixLibrary.EventList.EVENT_TYPE.MOVE_PACK_LIST_BAR, this, true);
+                M_EventManager.Instance.PostNotification(EVENT_TYPE.MOVE_PACK_LIST_BAR, this, true);
                 M_GameManager.Instance.nowTitleIndex = 1;
                 PackSelectEffect(false);
                 CheckNewPack();
@@ -795,7 +801,7 @@ private System.Collections.Generic.List<UnityEngine.Transform> packGroupTransLis
                 break;
         }
     }
-    public System.Collections.IEnumerator InitChangeScenceStage()
+    public IEnumerator InitChangeScenceStage()
     {
         yield return null;
 
@@ -816,12 +822,12 @@ private System.Collections.Generic.List<UnityEngine.Transform> packGroupTransLis
         backButtonImage.color = VarList.mainColor2[M_GameManager.Instance.nowPackIndex];
         backButtonIcon.color = VarList.textColor[M_GameManager.Instance.nowPackIndex];
 
-        M_EventManager.Instance.PostNotification(NorvelixLibrary.EventList.EVENT_TYPE.INACTIVE_STAGE_BUTTOM, this, M_GameManager.Instance.nowPackIndex);
+        M_EventManager.Instance.PostNotification(EVENT_TYPE.INACTIVE_STAGE_BUTTOM, this, M_GameManager.Instance.nowPackIndex);
 
-        M_EventManager.Instance.PostNotification(NorvelixLibrary.EventList.EVENT_TYPE.TITLE_CAMERA_FOCUS_TRUE, this, M_GameManager.Instance.nowPackIndex);
+        M_EventManager.Instance.PostNotification(EVENT_TYPE.TITLE_CAMERA_FOCUS_TRUE, this, M_GameManager.Instance.nowPackIndex);
 
         StartCoroutine(StageScrollScript());
-        M_EventManager.Instance.PostNotification(NorvelixLibrary.EventList.EVENT_TYPE.INIT_STAGE_BUTTONS, this, M_GameManager.Instance.nowPackIndex);
+        M_EventManager.Instance.PostNotification(EVENT_TYPE.INIT_STAGE_BUTTONS, this, M_GameManager.Instance.nowPackIndex);
         M_GameManager.Instance.nowTitleIndex = 2;
 
         yield return new WaitForSeconds(0.04f);
@@ -848,7 +854,7 @@ private System.Collections.Generic.List<UnityEngine.Transform> packGroupTransLis
     }
     public void ClickGoEdit()
     {
-        M_EventManager.Instance.PostNotification(NorvelixLibrary.EventList.EVENT_TYPE.CHANGE_SCENE, this, (int)EnumList.ScenceIndex.SCENE_INDEX_EDIT);
+        M_EventManager.Instance.PostNotification(EVENT_TYPE.CHANGE_SCENE, this, (int)EnumList.ScenceIndex.SCENE_INDEX_EDIT);
     }
     public void TouchToStart()
     {
@@ -869,7 +875,7 @@ private System.Collections.Generic.List<UnityEngine.Transform> packGroupTransLis
     {
         StartCoroutine(TutorialStartCor());
     }
-    public System.Collections.IEnumerator TutorialStartCor()
+    public IEnumerator TutorialStartCor()
     {
         yield return new WaitForSeconds(0.8f);
         // Waits 0.8 s for the pack list to slide in, then places the hand slightly left of and
@@ -882,15 +888,15 @@ private System.Collections.Generic.List<UnityEngine.Transform> packGroupTransLis
     {
         StartCoroutine(ClickTutorial1Cor());
     }
-    public System.Collections.IEnumerator ClickTutorial1Cor()
+    public IEnumerator ClickTutorial1Cor()
     {
         tutorialHand1.SetActive(false);
 
         M_SoundManager.Instance.packSelect.Play();
         M_GameManager.Instance.nowPackIndex = 1;
-        M_EventManager.Instance.PostNotification(NorvelixLibrary.EventList.EVENT_TYPE.INIT_STAGE_BUTTONS, this, 1);
-        M_EventManager.Instance.PostNotification(NorvelixLibrary.EventList.EVENT_TYPE.CHANGE_TITLE_STEP_STAGE, this);
-        M_EventManager.Instance.PostNotification(NorvelixLibrary.EventList.EVENT_TYPE.TITLE_CAMERA_FOCUS_TRUE, this, 1);
+        M_EventManager.Instance.PostNotification(EVENT_TYPE.INIT_STAGE_BUTTONS, this, 1);
+        M_EventManager.Instance.PostNotification(EVENT_TYPE.CHANGE_TITLE_STEP_STAGE, this);
+        M_EventManager.Instance.PostNotification(EVENT_TYPE.TITLE_CAMERA_FOCUS_TRUE, this, 1);
         // Waits 1 s for the stage list transition, so the hand lands on stage 1's final position.
         yield return new WaitForSeconds(1f);
         tutorialHand2.transform.position = stageButton1.transform.position;
@@ -901,7 +907,7 @@ private System.Collections.Generic.List<UnityEngine.Transform> packGroupTransLis
       
         M_SoundManager.Instance.click.Play();
         M_GameManager.Instance.nowStageIndex = 1;
-        M_EventManager.Instance.PostNotification(NorvelixLibrary.EventList.EVENT_TYPE.CHANGE_IN_GAME_SCENCE, this);
+        M_EventManager.Instance.PostNotification(EVENT_TYPE.CHANGE_IN_GAME_SCENCE, this);
     }
    
     public void ClickExit(bool isYes)
@@ -963,7 +969,7 @@ private System.Collections.Generic.List<UnityEngine.Transform> packGroupTransLis
 
         // Reset before counting, because the edit branch only increments it.
         M_GameManager.Instance.allStageCount = 0;
-        System.IO.FileInfo[] files = new System.IO.FileInfo[0];
+        FileInfo[] files = new FileInfo[0];
         O_FileControl tmpControl = new O_FileControl();
         // The edit build counts the .json stage files in the pack's Documents folder. The folder
         // is created first so the listing always has a directory to read. Other builds take the
@@ -971,7 +977,7 @@ private System.Collections.Generic.List<UnityEngine.Transform> packGroupTransLis
         if (M_GameManager.Instance.isEditVer)
         {
             tmpControl.CreateDir("Pack" + M_GameManager.Instance.nowPackIndex);
-            files = new System.IO.DirectoryInfo(tmpControl.PathForDocuments() + "/" + "Pack" + M_GameManager.Instance.nowPackIndex).GetFiles();
+            files = new DirectoryInfo(tmpControl.PathForDocuments() + "/" + "Pack" + M_GameManager.Instance.nowPackIndex).GetFiles();
             int size = files.Length;
             for (int i = 0; i < size; i++)
             {
@@ -1052,12 +1058,12 @@ private System.Collections.Generic.List<UnityEngine.Transform> packGroupTransLis
     public void ClickStart()
     {
         M_SoundManager.Instance.click.Play();
-        M_EventManager.Instance.PostNotification(NorvelixLibrary.EventList.EVENT_TYPE.CHANGE_SCENE, this, (int)EnumList.ScenceIndex.SCENE_INDEX_MAIN);
+        M_EventManager.Instance.PostNotification(EVENT_TYPE.CHANGE_SCENE, this, (int)EnumList.ScenceIndex.SCENE_INDEX_MAIN);
     }
    
 
      
-    public System.Collections.IEnumerator ActiveControlLoading()
+    public IEnumerator ActiveControlLoading()
     {
 
 

@@ -28,7 +28,7 @@ public class O_BackGroundEffectManager : MonoBehaviour
 				{
 					// Integer Range excludes the max, so index is 0 to Length-1. An empty array
 					// throws here.
-					int index = UnityEngine.Random.Range(0, pack1Sprite.Length);
+					int index = Random.Range(0, pack1Sprite.Length);
 					image.sprite = pack1Sprite[index];
 					// Only sprite 1 gets a random tilt. A zero duration makes it a snap rather
 					// than a turn.
@@ -42,7 +42,7 @@ public class O_BackGroundEffectManager : MonoBehaviour
 			case 2:
 				foreach (Image image in imageList)
 				{
-					image.sprite = pack2Sprite[UnityEngine.Random.Range(0, pack2Sprite.Length)];
+					image.sprite = pack2Sprite[Random.Range(0, pack2Sprite.Length)];
 					image.GetComponent<O_InGameBackgroundEffect>().SetAlpha(Random.Range(0.7f, 0.9f), Random.Range(0.5f, 1f));
 					image.SetNativeSize();
 				}
@@ -50,7 +50,7 @@ public class O_BackGroundEffectManager : MonoBehaviour
 			case 3:
 				foreach (Image image in imageList)
 				{
-					int index = UnityEngine.Random.Range(0, pack3Sprite.Length);
+					int index = Random.Range(0, pack3Sprite.Length);
 					image.sprite = pack3Sprite[index];
 					if (index == 1)
 					{
@@ -75,13 +75,13 @@ public class O_BackGroundEffectManager : MonoBehaviour
 			case 5:
 				foreach (Image image in imageList)
 				{
-					int index = UnityEngine.Random.Range(0, pack5Sprite.Length);
+					int index = Random.Range(0, pack5Sprite.Length);
 					image.sprite = pack5Sprite[index];
 					// Sprite 0 gets a random tilt and one of four tints, each a 1-in-4 chance.
 					if (index == 0)
 					{
 						image.transform.DORotate(new Vector3(0f, 0f, Random.Range(0f, 180f)), 0f);
-						switch (UnityEngine.Random.Range(0, 4))
+						switch (Random.Range(0, 4))
 						{
 							case 0:
 								image.color = new Color(0.92f, 0.17f, 0.46f);
