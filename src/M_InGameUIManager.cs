@@ -572,9 +572,9 @@ public class M_InGameUIManager : MonoBehaviour,
             goldIconEffect.gameObject.SetActive(true);
         }
 
-        // Left-over moves count down in steps of about an eighth, so the count-down takes at most
-        // about 8 ticks. Example: 20 left gives steps of 2; 3 left gives steps of 1. The clamp
-        // below stops the display going negative.
+        // Left-over moves count down in steps of an eighth, rounded down and at least 1. Example:
+        // 20 left gives 10 steps of 2; 15 left gives 15 steps of 1. The clamp below stops the
+        // display going negative.
         float tmpFloat = tmpValue / 8f;
         int tmpInt = 0;
         if (tmpFloat > 1f)
