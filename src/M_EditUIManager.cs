@@ -320,8 +320,8 @@ public class M_EditUIManager : MonoBehaviour, IEventListener
     }
 
     /// <summary>
-    /// Wraps the mode index around the GameMode enum in both directions. With its 2 modes, -1 becomes 1
-    /// and 2 becomes 0.
+    /// Wraps the mode index around the GameMode enum in both directions. With its 2 modes, -1
+    /// becomes 1 and 2 becomes 0.
     /// </summary>
     private void RenewSetGameMode()
     {
